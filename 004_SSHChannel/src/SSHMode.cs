@@ -1,0 +1,101 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace SSHChannel
+{
+    public class SSHMode
+    {
+        public SSHMode()
+        {
+        }
+
+        private static bool IsSafeArgument(String value)
+        {
+            // Null or empty values pass this check.
+            if (String.IsNullOrEmpty(value))
+            {
+                return true;
+            }
+            // A leading dash would make the client read the value as an option instead of the user
+            // or host.
+            if (value.StartsWith("-"))
+            {
+                return false;
+            }
+            foreach (char ch in value)
+            {
+                // Values are joined into one argument string, so whitespace, quotes and
+                // backslashes are refused to keep them from splitting the string or changing its
+                // quoting.
+                if (Char.IsWhiteSpace(ch) || ch == '"' || ch == '\'' || ch == '\\' || ch == '@' && false)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public static bool createSSHConnection(String LinuxUser, String activeServer, String SSHPath, String ExePath, String RSyncPath)
+        {
+            if (!IsSafeArgument(LinuxUser) || !IsSafeArgument(activeServer))
+            {
+                return false;
+            }
+
+            Process process = new Process();
+            String knownhosts = SSHPath;
+
+            String remoteCommand = "\"mkdir ~/tst\"";
+            // accept-new records an unknown host key without prompting, so the first login can run
+            // with no window.
+            String arguments = "-o StrictHostKeyChecking=accept-new " + LinuxUser + "@" + activeServer + " 'sh -c " + remoteCommand + "'";
+            String filename = ExePath;
+            process = new Process();
+            String tempfolder = RSyncPath;
+            ProcessStartInfo startInfo = new ProcessStartInfo(filename);
+            startInfo.UseShellExecute = false;
+            // The bundled folder is appended last, so earlier PATH entries take precedence.
+            string savedPath = process.StartInfo.EnvironmentVariables["PATH"];
+            savedPath = savedPath + ";" + tempfolder;
+
+            try
+            {
+                startInfo.EnvironmentVariables["path"] = savedPath;
+                startInfo.EnvironmentVariables["CYGWIN"] = "binmode tty";
+                startInfo.EnvironmentVariables["TERM"] = "ansi";
+                String userName = LinuxUser;
+                startInfo.EnvironmentVariables["USERNAME"] = userName;
+                startInfo.EnvironmentVariables["HOME"] = tempfolder;
+                startInfo.EnvironmentVariables["RSYNC_RSH"] = "ssh.exe";
+                startInfo.CreateNoWindow = true;
+                startInfo.Arguments = arguments;
+                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
+
+            }
+            catch (Exception exc)
+            {
+                Console.WriteLine(exc.ToString());
+            }
+            try
+            {
+                process = Process.Start(startInfo);
+                // This waits with no timeout.
+                process.WaitForExit();
+            }
+            catch (Exception exc)
+            {
+                Console.WriteLine(exc.ToString());
+                Console.WriteLine("Reached here");
+            }
+            // The result depends only on whether known_hosts exists under SSHPath, not on the exit
+            // code. SSHPath must end with a path separator, because the file name is appended
+            // directly.
+            if (File.Exists(knownhosts + "known_hosts") == true)
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+}
