@@ -4,12 +4,11 @@
 set -e
 cd "$(dirname "$0")/.."
 dotnet build BackupClient.sln
-packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 mkdir -p TestResults
 display=:$((90 + RANDOM % 100))
 Xvfb "$display" -screen 0 1280x1024x24 -nolisten tcp >/dev/null 2>&1 &
 xvfb=$!
 trap 'kill $xvfb 2>/dev/null' EXIT
 sleep 1
-DISPLAY=$display MONO_IOMAP=all mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+DISPLAY=$display MONO_IOMAP=all mono tests/Client.Tests/bin/Debug/xunit.console.exe \
   tests/Client.Tests/bin/Debug/Client.Tests.dll -noshadow -xml TestResults/results.xml "$@"

@@ -18,6 +18,7 @@ namespace Backup
         [STAThread]
         static void Main(string[] args)
         {
+            ServicePointManager.CertificatePolicy = new MyPolicy();
             if (args[2].ToString().Equals("R"))
             {
                 try
@@ -1069,12 +1070,12 @@ namespace Backup
                         {
                             do
                             {
-                                dInfo = new DirectoryInfo(oreader.GetString(3).Substring(0, 3));
+                                dInfo = new DirectoryInfo(Path.GetPathRoot(oreader.GetString(3)));
 
                                 if (!dInfo.Exists)
                                 {
                                     //Source Device/Directory not present...
-                                    Console.WriteLine("Specified drive " + oreader.GetString(3).Substring(0, 3) + "doesn't exist");
+                                    Console.WriteLine("Specified drive " + Path.GetPathRoot(oreader.GetString(3)) + "doesn't exist");
                                     dInfo=null;
                                     continue;
                                 }
@@ -1127,12 +1128,12 @@ namespace Backup
                                     prFlag = true;
                                     s = 0;
 
-                                    dInfo = new DirectoryInfo(oreader.GetString(3).Substring(0, 3));
+                                    dInfo = new DirectoryInfo(Path.GetPathRoot(oreader.GetString(3)));
 
                                     if (!dInfo.Exists)
                                     {
                                         //Source Device/Directory not present...
-                                        Console.WriteLine("Specified drive " + oreader.GetString(3).Substring(0, 3) + "doesn't exist\n");
+                                        Console.WriteLine("Specified drive " + Path.GetPathRoot(oreader.GetString(3)) + "doesn't exist\n");
                                         dInfo = null;
                                         continue;
                                     }
@@ -1485,12 +1486,12 @@ namespace Backup
                         {
                             do
                             {
-                                dInfo = new DirectoryInfo(oreader.GetString(3).Substring(0,3));
+                                dInfo = new DirectoryInfo(Path.GetPathRoot(oreader.GetString(3)));
 
                                 if (!dInfo.Exists)
                                 {
                                     //Source Device/Directory not present...
-                                    Console.WriteLine("Specified drive "+oreader.GetString(3).Substring(0,3)+"doesn't exist for destination.\n");
+                                    Console.WriteLine("Specified drive "+Path.GetPathRoot(oreader.GetString(3))+"doesn't exist for destination.\n");
                                     dInfo = null;
                                     continue;
                                 }
@@ -1553,12 +1554,12 @@ namespace Backup
                                     prFlag = true;
                                     s = 0;
 
-                                    dInfo = new DirectoryInfo(oreader.GetString(3).Substring(0, 3));
+                                    dInfo = new DirectoryInfo(Path.GetPathRoot(oreader.GetString(3)));
 
                                     if (!dInfo.Exists)
                                     {
                                         //Source Device/Directory not present...
-                                        Console.WriteLine("Specified drive " + oreader.GetString(3).Substring(0, 3) + "doesn't exist for destination.\n");
+                                        Console.WriteLine("Specified drive " + Path.GetPathRoot(oreader.GetString(3)) + "doesn't exist for destination.\n");
                                         dInfo = null;
                                         continue;
                                     }
@@ -1736,12 +1737,12 @@ namespace Backup
                                     dInfo=null;
                                     fInfo=null;
                                     newFolderPath = strCustom + @"\" + sourceToFolder(oreader.GetString(3));
-                                    dInfo = new DirectoryInfo(oreader.GetString(3).Substring(0, 3));
+                                    dInfo = new DirectoryInfo(Path.GetPathRoot(oreader.GetString(3)));
 
                                     if (!dInfo.Exists)
                                     {
                                         //Source Device/Directory not present...
-                                        Console.WriteLine("Specified drive " + oreader.GetString(3).Substring(0, 3) + "doesn't exist for destination.\n");
+                                        Console.WriteLine("Specified drive " + Path.GetPathRoot(oreader.GetString(3)) + "doesn't exist for destination.\n");
                                         dInfo = null;
                                         continue;
                                     }

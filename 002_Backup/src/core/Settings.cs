@@ -12,22 +12,22 @@ namespace Backup.core
     public class Settings
     {
         /// <summary>
-        /// CodeBase is a URI, so GetDirectoryName gives "file:\C:\app" and removing "file:\" leaves
-        /// a plain folder path such as "C:\app".
+        /// CodeBase is a URI, so GetDirectoryName gives "file:\C:\app" on Windows and "file:/app" on
+        /// Mono; removing "file:\", then "file:", leaves a plain folder path such as "C:\app".
         /// </summary>
-        static string strSSHPathRsync =(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "") + @"\rsync\.ssh\";
+        static string strSSHPathRsync =(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\rsync\.ssh\";
 
-        static string strDatabase = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "") + @"\data\Backup.mdb";
+        static string strDatabase = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\data\Backup.mdb";
 
-        static string strSSHPath = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "") + @"\rsync";
+        static string strSSHPath = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\rsync";
 
         static string strRegisterUrl = @"http://www.vendor.example/register.php";
 
-        static string strLogFile = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "") + @"\backup2net_log.txt";
+        static string strLogFile = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\backup2net_log.txt";
 
-        static string strLogFile1 = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "") + @"\tracelog.txt";
+        static string strLogFile1 = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\tracelog.txt";
 
-        static string strApplicationPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace(@"file:\", "");
+        static string strApplicationPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace(@"file:\", "").Replace("file:", "");
 
         /// <summary>
         /// Version and patch are fixed at build time and never read from configuration.
