@@ -828,13 +828,13 @@ namespace Backup
             String pVal = rsyncp.StartInfo.EnvironmentVariables["PATH"];
             pVal = pVal + ";" + binPath;
             pStartInfo.EnvironmentVariables["path"] = pVal;
-            pStartInfo.EnvironmentVariables.Add("CYGWIN", "binmode tty");
-            pStartInfo.EnvironmentVariables.Add("TERM", "ansi");
+            pStartInfo.EnvironmentVariables["CYGWIN"] = "binmode tty";
+            pStartInfo.EnvironmentVariables["TERM"] = "ansi";
 
             String uname = username.Trim();
             pStartInfo.EnvironmentVariables["USERNAME"] = uname;
-            pStartInfo.EnvironmentVariables.Add("HOME", binPath);
-            pStartInfo.EnvironmentVariables.Add("RSYNC_RSH", "ssh.exe");
+            pStartInfo.EnvironmentVariables["HOME"] = binPath;
+            pStartInfo.EnvironmentVariables["RSYNC_RSH"] = "ssh.exe";
 
             pStartInfo.CreateNoWindow = false;
             pStartInfo.Arguments = strParam;

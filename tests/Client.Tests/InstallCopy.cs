@@ -11,6 +11,9 @@ namespace Client.Tests
     {
         public readonly string Dir = Helpers.TempDir("install");
 
+        /// <summary>Environment of the programs started here (the stand-ins' settings).</summary>
+        public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
+
         public InstallCopy()
         {
             foreach (string file in new[] { "Backup.exe", "config.xml", "support/setup.xml" })
@@ -22,6 +25,21 @@ namespace Client.Tests
                 Helpers.Sh("cp -r '" + Helpers.Install + "/rsync' '" + Dir + "/rsync'");
             Directory.CreateDirectory(Path.Combine(Dir, "log"));
             CreateDatabase(Path.Combine(Dir, "data/Backup.mdb"));
+        }
+
+        /// <summary>Points support\setup.xml at the web server stand-in.</summary>
+        public void UseWebServer(WebServer server)
+        {
+            string setup = Path.Combine(Dir, "support/setup.xml");
+            File.WriteAllText(setup, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(setup),
+                "<Webserver>[^<]*</Webserver>", "<Webserver>" + server.Url + "</Webserver>"));
+        }
+
+        /// <summary>The web account of the client: a row of tbl_user_details, its password encrypted.</summary>
+        public void AddAccount(string user, string password)
+        {
+            Exec("insert into tbl_user_details(vuser_name,vpassword,vlinux_login,vstatus,ddate_activation) values(?,?,?,'I','2026-01-01 00:00:00')",
+                user, Encryption.Encrypt(password), user);
         }
 
         public string Database { get { return Path.Combine(Dir, "data/Backup.mdb"); } }
@@ -108,6 +126,8 @@ namespace Client.Tests
                 WorkingDirectory = Dir,
             };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            foreach (var e in Env)
+                psi.EnvironmentVariables[e.Key] = e.Value;
             using (Process p = Process.Start(psi))
             {
                 string output = p.StandardOutput.ReadToEnd();
