@@ -978,7 +978,7 @@ namespace Backup
                 return "'" + s + "'";
             }
         }
-        private static String getSourceTransNew(String s)
+        internal static String getSourceTransNew(String s)
         {
             s = s.Replace("\\", "/").Replace("//", "/").Replace("/", "\"/\"").Replace(":", "");
             // "a"/"b"/"c

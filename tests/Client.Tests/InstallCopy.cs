@@ -9,12 +9,12 @@ namespace Client.Tests
     /// <summary>A copy of the install folder with a fresh database, where Backup.exe runs.</summary>
     class InstallCopy
     {
-        public readonly string Dir = Helpers.TempDir("install");
+        public readonly string Dir;
 
         /// <summary>Environment of the programs started here (the stand-ins' settings).</summary>
         public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
-        public InstallCopy()
+        public InstallCopy() : this(Helpers.TempDir("install"))
         {
             foreach (string file in new[] { "Backup.exe", "config.xml", "support/setup.xml" })
             {
@@ -23,8 +23,14 @@ namespace Client.Tests
             }
             if (Directory.Exists(Path.Combine(Helpers.Install, "rsync")))
                 Helpers.Sh("cp -r '" + Helpers.Install + "/rsync' '" + Dir + "/rsync'");
+        }
+
+        /// <summary>An install folder as it is, with a fresh database.</summary>
+        public InstallCopy(string dir)
+        {
+            Dir = dir;
             Directory.CreateDirectory(Path.Combine(Dir, "log"));
-            CreateDatabase(Path.Combine(Dir, "data/Backup.mdb"));
+            CreateDatabase(Database);
         }
 
         /// <summary>Points support\setup.xml at the web server stand-in.</summary>
