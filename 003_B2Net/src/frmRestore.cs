@@ -295,6 +295,7 @@ namespace B2Net
 			this.txtCustom.Size = new System.Drawing.Size(256, 13);
 			this.txtCustom.TabIndex = 2;
 			this.txtCustom.Text = "";
+			this.txtCustom.TextChanged += new System.EventHandler(this.txtCustom_TextChanged);
 			// 
 			// chkMaintainStructure
 			// 
@@ -327,6 +328,7 @@ namespace B2Net
 			this.rdCustom.Size = new System.Drawing.Size(112, 16);
 			this.rdCustom.TabIndex = 1;
 			this.rdCustom.Text = "Another Location";
+			this.rdCustom.CheckedChanged += new System.EventHandler(this.rdCustom_CheckedChanged);
 			// 
 			// rdOriginal
 			// 
@@ -892,7 +894,8 @@ namespace B2Net
 		}
 		/// <summary>
 		/// The restore menu item is offered only on dated-copy nodes. Original Location is forced
-		/// so the menu restore writes back to the source paths.
+		/// before the menu shows (its item can run while Show has not returned, as under Mono), so
+		/// the menu restore writes back to the source paths.
 		/// </summary>
 		private void treeJobs_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
@@ -908,8 +911,8 @@ namespace B2Net
 				{
 					mnuRestore.MenuItems.Add("Restore to Original Location",new System.EventHandler(this.MenuRestore));
 				}
-				mnuRestore.Show(this,FormPoint);
 				this.rdOriginal.Checked=true;
+				mnuRestore.Show(this,FormPoint);
 			}
 		}
 

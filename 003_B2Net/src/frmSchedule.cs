@@ -248,6 +248,7 @@ namespace B2Net
             this.tab_step3.SelectedIndex = 0;
             this.tab_step3.Size = new System.Drawing.Size(352, 160);
             this.tab_step3.TabIndex = 69;
+            this.tab_step3.SelectedIndexChanged += new System.EventHandler(this.tab_step3_SelectedIndexChanged);
             // 
             // tabPage3
             // 
@@ -535,7 +536,6 @@ namespace B2Net
             // 
             // dtpWeekStart
             // 
-            this.dtpWeekStart.CalendarMonthBackground = System.Drawing.Color.Transparent;
             this.dtpWeekStart.CalendarTitleForeColor = System.Drawing.Color.Transparent;
             this.dtpWeekStart.Location = new System.Drawing.Point(154, 32);
             this.dtpWeekStart.Name = "dtpWeekStart";
@@ -1424,8 +1424,10 @@ namespace B2Net
 					Console.WriteLine(ex.ToString());
 				}	
 			}
-			// The task object is disposed after it is found.
+			// The task object is disposed after it is found, and the task is removed from the
+			// scheduler, as frmView's delete does.
 			t.Dispose();            
+			sch.Tasks.Delete(systemSchedule.ToString());
 			MessageBox.Show("Backup schedule removed successfully!!", Settings.ProductName.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
 		}

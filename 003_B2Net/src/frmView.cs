@@ -1026,14 +1026,14 @@ namespace B2Net
 									proc.StartInfo.FileName = sshdir+"ssh-execute.bat";																		
 									proc.StartInfo.Arguments = "\"rm -rf ~/"+lblJob.Text.Trim()+"_single"+" && rm -rf ~/"
 										+lblJob.Text.Trim()+"_multiple"+
-										" && echo \"\"use "+Settings.MdbName+"; Select (@var:=COALESCE(sum(wjd.isize),0))  from "+
+										" && echo \\\"use "+Settings.MdbName+"; Select (@var:=COALESCE(sum(wjd.isize),0))  from "+
 										"tbl_webjobs wj inner join tbl_web_job_details wjd on wj.nwj_id = wjd.iwj_id where wj.vjob_name='"+
 										lblJob.Text.Trim()+"' AND vuser_name='"+frmMain.pubUserName+
 										"'; Select (@id:= nwj_id) from tbl_webjobs where "+
 										" vjob_name='"+lblJob.Text.Trim()+"' AND vuser_name='"+frmMain.pubUserName+
 										"'; Delete from tbl_web_job_details where iwj_id = @id; Delete from tbl_webjobs where nwj_id=@id; "+
 										" Update tbl_user_mast set nactual_space = nactual_space - @var where vuser_name='"+
-										frmMain.pubUserName+"';\"\" | mysql -u "+Settings.MdbUser+" --password='"+Settings.MdbPass+"'\"";																
+										frmMain.pubUserName+"';\\\" | mysql -u "+Settings.MdbUser+" --password='"+Settings.MdbPass+"'\"";																
 									proc.Start();
 									while(!proc.HasExited)
 										{
@@ -1294,13 +1294,13 @@ namespace B2Net
 									proc.StartInfo.UseShellExecute = false;
 									proc.StartInfo.RedirectStandardOutput = true;
 									proc.StartInfo.FileName = sshdir+"ssh-execute.bat";
-									proc.StartInfo.Arguments = "\"rm -rf "+strdel+" &&  echo \"\"use "+Settings.MdbName+"; Select (@var:=COALESCE(wjd.isize,0)),(@id:=wjd.iwjd_id)  from "+
+									proc.StartInfo.Arguments = "\"rm -rf "+strdel+" &&  echo \\\"use "+Settings.MdbName+"; Select (@var:=COALESCE(wjd.isize,0)),(@id:=wjd.iwjd_id)  from "+
 										"tbl_webjobs wj inner join tbl_web_job_details wjd on wj.nwj_id = wjd.iwj_id where wj.vjob_name='"+
 										lblJob.Text.Trim()+
 										"' AND vuser_name='"+frmMain.pubUserName+
 										"' AND wjd.dldate='"+dateval.Year+"/"+dateval.Month+"/"+dateval.Day+" "+dateval.Hour+":"+dateval.Minute+":"+dateval.Second+"'; Delete from tbl_web_job_details where iwjd_id = @id; "+
 										" Update tbl_user_mast set nactual_space = nactual_space - @var where vuser_name='"+
-										frmMain.pubUserName+"';\"\" | mysql -u "+Settings.MdbUser+" --password='"+Settings.MdbPass+"'\"";
+										frmMain.pubUserName+"';\\\" | mysql -u "+Settings.MdbUser+" --password='"+Settings.MdbPass+"'\"";
 									proc.Start();
 									while(!proc.HasExited)
 									{
@@ -1489,12 +1489,12 @@ namespace B2Net
 			s3 += ";"+rsyncdir;
 			
 			prc.EnvironmentVariables["path"] = s3;			
-			prc.EnvironmentVariables.Add("CYGWIN","binmode tty");			
-			prc.EnvironmentVariables.Add("TERM","ansi");			
+			prc.EnvironmentVariables["CYGWIN"] = "binmode tty";			
+			prc.EnvironmentVariables["TERM"] = "ansi";			
 			string user = LUser;			
 			prc.EnvironmentVariables["USERNAME"] = user;			
-			prc.EnvironmentVariables.Add("HOME",rsyncdir);			
-			prc.EnvironmentVariables.Add("RSYNC_RSH","ssh.exe");
+			prc.EnvironmentVariables["HOME"] = rsyncdir;			
+			prc.EnvironmentVariables["RSYNC_RSH"] = "ssh.exe";
 			prc.CreateNoWindow = false;
 			prc.Arguments = Sswitchs;
 			prc.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;

@@ -15,7 +15,7 @@ namespace Client.Tests
         public readonly WebServer Web = new WebServer("alice secret 100000000\n");
         public readonly string Tasks = Helpers.TempDir("tasks");
 
-        public ClientFolder() : base(Application.StartupPath)
+        public ClientFolder(bool paid = true) : base(Application.StartupPath)
         {
             AddAccount("alice", "secret");
             UseWebServer(Web);
@@ -23,7 +23,8 @@ namespace Client.Tests
             Environment.SetEnvironmentVariable("STUB_SERVER_ROOT", Web.ServerRoot);
             Environment.SetEnvironmentVariable("STUB_SERVER_ACCOUNT", "alice");
             Environment.SetEnvironmentVariable("TASKS_FOLDER", Tasks);
-            Web.MarkPaid("alice");
+            if (paid)
+                Web.MarkPaid("alice");
         }
 
         /// <summary>Starts the client as its Main does: the main window.</summary>

@@ -61,7 +61,7 @@ namespace Client.Tests
 
         public static void ExecIn(string file, string sql, params object[] values)
         {
-            using (var conn = new SqliteConnection("Data Source=" + file + ";Version=3"))
+            using (var conn = new SqliteConnection("Data Source=" + file + ";Version=3;Journal Mode=WAL;Default Timeout=10"))
             {
                 conn.Open();
                 using (var cmd = new SqliteCommand(sql, conn))
@@ -76,7 +76,7 @@ namespace Client.Tests
         public static List<string[]> RowsIn(string file, string sql)
         {
             var rows = new List<string[]>();
-            using (var conn = new SqliteConnection("Data Source=" + file + ";Version=3"))
+            using (var conn = new SqliteConnection("Data Source=" + file + ";Version=3;Journal Mode=WAL;Default Timeout=10"))
             {
                 conn.Open();
                 using (var cmd = new SqliteCommand(sql, conn))

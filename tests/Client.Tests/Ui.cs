@@ -74,6 +74,24 @@ namespace Client.Tests
                 .Invoke(Field<Control>(form, control), new object[] { EventArgs.Empty }));
         }
 
+        /// <summary>
+        /// Right-clicks a node of a form's tree (its handler treeJobs_MouseUp shows the context
+        /// menu of the field menuField) and picks an item, as a click on it does under Mono.
+        /// </summary>
+        public static void RightClick(Form form, Func<TreeNode> node, string menuField, string item)
+        {
+            TreeView tree = Field<TreeView>(form, "treeJobs");
+            var at = Run(() => node().Bounds.Location);
+            Begin(() => Call(form, "treeJobs_MouseUp", tree, new MouseEventArgs(MouseButtons.Right, 1, at.X + 2, at.Y + 2, 0)));
+            ContextMenu menu = Field<ContextMenu>(form, menuField);
+            Begin(() =>
+            {
+                object tracker = typeof(Menu).GetProperty("Tracker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+                tracker.GetType().GetMethod("ExecFocusedItem", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(tracker, new object[] { menu, menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == item) });
+            });
+        }
+
         public static Form[] OpenForms()
         {
             return Run(() => Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.IsDisposed).ToArray());

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using B2Net;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>The Edit Schedule dialog, opened over View Backups as its example opens it.</summary>
+    public class ScheduleTests : IDisposable
+    {
+        readonly ClientFolder client = new ClientFolder();
+        readonly string task;
+        frmView view;
+        frmSchedule schedule;
+
+        public ScheduleTests()
+        {
+            client.AddJob("docs", "/tmp/dest", "L", "O", "D:/tmp/docs");
+            task = Path.Combine(client.Tasks, "docs_task.job");
+            File.WriteAllText(task, "ApplicationName=old\nTrigger=DailyTrigger|2026-12-01 10:00:00||10 0 1\nTrigger=RunOnceTrigger|2027-01-01 10:00:00||\n");
+            Ui.Run(() =>
+            {
+                view = new frmView();
+                view.Enabled = false;
+                view.Show();
+                schedule = new frmSchedule();
+                schedule.ParentView = view;
+                schedule.schName = "docs";
+                schedule.destin = "L";
+                schedule.jschedule = "Scheduled task docs_task";
+                schedule.Show();
+            });
+        }
+
+        public void Dispose()
+        {
+            Ui.CloseAll();
+            client.Dispose();
+        }
+
+        [Fact]
+        public void RescheduleReplacesTheFirstTriggerOfTheTask()
+        {
+            TabControl tabs = Ui.Field<TabControl>(schedule, "tab_step3");
+            Ui.Run(() =>
+            {
+                Ui.Field<CheckBox>(schedule, "chkSchedule").Checked = true;
+                tabs.SelectedIndex = 1;
+                tabs.SelectedIndex = 0;
+            });
+            Ui.Click(schedule, "btSelectMonths");
+            frmMonths months = Ui.WaitFor<frmMonths>();
+            Ui.Run(() =>
+            {
+                CheckBox[] boxes = Ui.Field<CheckBox[]>(months, "chkMonths");
+                boxes[0].Checked = true;
+                boxes[2].Checked = true;
+                Ui.Field<Button>(months, "btnOK").PerformClick();
+            });
+
+            Ui.Click(schedule, "btnUpdate");
+            Assert.Equal("Are you sure to want to update your backup schedule?", Ui.Answer("Yes"));
+            Assert.Equal("Your Backup Schedule has been updated", Ui.Answer("OK"));
+
+            string[] lines = File.ReadAllLines(task);
+            Assert.Equal(Path.Combine(Application.StartupPath, "Backup.exe"), lines.Single(l => l.StartsWith("ApplicationName=")).Substring(16).Replace('\\', '/'));
+            Assert.Contains("Parameters=\"docs\" L B", lines);
+            string[] triggers = lines.Where(l => l.StartsWith("Trigger=")).ToArray();
+            Assert.Equal(2, triggers.Length);
+            Assert.StartsWith("Trigger=RunOnceTrigger|", triggers[0]);
+            Assert.StartsWith("Trigger=MonthlyTrigger|", triggers[1]);
+            Assert.Equal("5", triggers[1].Split('|')[3].Split(' ')[2]);
+        }
+
+        [Fact]
+        public void DeleteScheduleRemovesTheTask()
+        {
+            Ui.Run(() => Ui.Field<CheckBox>(schedule, "chkDel").Checked = true);
+
+            Ui.Click(schedule, "btnUpdate");
+            Assert.Equal("Are you sure to want to remove this backup schedule?", Ui.Answer("Yes"));
+            Assert.Equal("Backup schedule removed successfully!!", Ui.Answer("OK"));
+
+            Assert.False(File.Exists(task));
+        }
+
+        [Fact]
+        public void ClosingReenablesTheView()
+        {
+            Ui.Run(() => schedule.Close());
+
+            Assert.True(Ui.Run(() => view.Enabled));
+        }
+    }
+}
