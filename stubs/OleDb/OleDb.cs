@@ -4,7 +4,8 @@
 // what Jet does for this code: '?' parameters by position, #MM/dd/yyyy# date literals, Date/Time
 // columns that take a DateTime or a date written as text in the culture's format, compare as
 // dates and come back through GetDateTime, and errors as OleDbException. Dates are kept as
-// 'yyyy-MM-dd HH:mm:ss' text in columns declared DATETIME.
+// 'yyyy-MM-dd HH:mm:ss' text in columns declared DATETIME. Writes land in the database file once
+// they are committed, as with Jet, so that a copy of the file holds them.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -127,6 +128,13 @@ namespace System.Data.OleDb
             }
         }
 
+        /// <summary>Moves committed writes from SQLite's write-ahead log into the database file.</summary>
+        internal void Checkpoint()
+        {
+            using (SqliteCommand c = new SqliteCommand("PRAGMA wal_checkpoint(PASSIVE)", Sqlite))
+                c.ExecuteNonQuery();
+        }
+
         public OleDbCommand CreateCommand()
         {
             return new OleDbCommand("", this);
@@ -181,6 +189,7 @@ namespace System.Data.OleDb
         public void Commit()
         {
             Sqlite.Commit();
+            Connection.Checkpoint();
         }
 
         public void Rollback()
@@ -221,8 +230,12 @@ namespace System.Data.OleDb
         {
             try
             {
+                int rows;
                 using (SqliteCommand c = Prepare())
-                    return c.ExecuteNonQuery();
+                    rows = c.ExecuteNonQuery();
+                if (Transaction == null)
+                    Connection.Checkpoint();
+                return rows;
             }
             catch (SqliteException e)
             {

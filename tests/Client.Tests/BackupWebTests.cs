@@ -43,7 +43,7 @@ namespace Client.Tests
             Assert.Equal("b", File.ReadAllText(Home + "/web_single/_1/sub/b.txt"));
             Assert.Equal("n", File.ReadAllText(Home + "/web_single/2_"));
             Assert.True(Directory.Exists(Home + "/web_multiple"));
-            Assert.True(File.Exists(Home + "/data/Backup.mdb"));
+            Assert.Equal(2, InstallCopy.RowsIn(Home + "/data/Backup.mdb", "select * from tbl_jobprocess").Count);
             Assert.Equal(new[] { "I", "I" }, install.Rows("select vinit_status from tbl_jobdetails").Select(r => r[0]));
             Assert.Equal(new[] { "S" }, install.Rows("select vschedule_status from tbl_schedule_log").Select(r => r[0]));
             Assert.Equal(2, install.Rows("select * from tbl_jobprocess").Count);
