@@ -22,39 +22,24 @@ namespace System.Data.OleDb
         public OleDbException(string message, Exception inner) : base(message, inner) { }
     }
 
+    /// <summary>A value bound by position; Jet does not read the name.</summary>
     public sealed class OleDbParameter
     {
-        public OleDbParameter() { }
-
         public OleDbParameter(string name, object value)
         {
-            ParameterName = name;
             Value = value;
         }
 
-        public string ParameterName { get; set; }
         public object Value { get; set; }
     }
 
-    public sealed class OleDbParameterCollection : List<OleDbParameter>
-    {
-        public OleDbParameter AddWithValue(string name, object value)
-        {
-            OleDbParameter p = new OleDbParameter(name, value);
-            Add(p);
-            return p;
-        }
-    }
-
-    public sealed class OleDbConnection : IDisposable
+    public sealed class OleDbConnection
     {
         const string DateFormat = "yyyy-MM-dd HH:mm:ss";
         static readonly Dictionary<string, HashSet<string>> dateColumnsByFile = new Dictionary<string, HashSet<string>>();
 
         internal SqliteConnection Sqlite;
         internal HashSet<string> DateColumns;
-
-        public OleDbConnection() { }
 
         public OleDbConnection(string connectionString)
         {
@@ -68,19 +53,11 @@ namespace System.Data.OleDb
             get { return Sqlite == null ? ConnectionState.Closed : Sqlite.State; }
         }
 
-        /// <summary>The Data Source of the Jet connection string, its backslashes read as this OS's separators.</summary>
-        public string DataSource
-        {
-            get
-            {
-                Match m = Regex.Match(ConnectionString ?? "", @"Data Source\s*=\s*([^;]*)", RegexOptions.IgnoreCase);
-                return m.Groups[1].Value.Trim().Trim('"').Replace('\\', System.IO.Path.DirectorySeparatorChar);
-            }
-        }
-
         public void Open()
         {
-            string file = DataSource;
+            // The Data Source of the Jet connection string, its backslashes read as this OS's separators.
+            Match m = Regex.Match(ConnectionString ?? "", @"Data Source\s*=\s*([^;]*)", RegexOptions.IgnoreCase);
+            string file = m.Groups[1].Value.Trim().Trim('"').Replace('\\', System.IO.Path.DirectorySeparatorChar);
             if (!System.IO.File.Exists(file))
                 throw new OleDbException("Could not find file '" + file + "'.", null);
             try
@@ -135,21 +112,11 @@ namespace System.Data.OleDb
                 c.ExecuteNonQuery();
         }
 
-        public OleDbCommand CreateCommand()
-        {
-            return new OleDbCommand("", this);
-        }
-
         public void Close()
         {
             if (Sqlite != null)
                 Sqlite.Close();
             Sqlite = null;
-        }
-
-        public void Dispose()
-        {
-            Close();
         }
 
         /// <summary>A date parameter as it is stored: a DateTime, or text in the culture's format.</summary>
@@ -174,7 +141,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public sealed class OleDbTransaction : IDisposable
+    public sealed class OleDbTransaction
     {
         internal readonly SqliteTransaction Sqlite;
 
@@ -184,33 +151,21 @@ namespace System.Data.OleDb
             Sqlite = transaction;
         }
 
-        public OleDbConnection Connection { get; private set; }
+        internal OleDbConnection Connection { get; private set; }
 
         public void Commit()
         {
             Sqlite.Commit();
             Connection.Checkpoint();
         }
-
-        public void Rollback()
-        {
-            Sqlite.Rollback();
-        }
-
-        public void Dispose()
-        {
-            Sqlite.Dispose();
-        }
     }
 
-    public sealed class OleDbCommand : IDisposable
+    public sealed class OleDbCommand
     {
         static readonly Regex insertColumns = new Regex(@"^\s*insert\s+into\s+[\w\[\]]+\s*\(([^)]*)\)\s*values\s*\((.*)\)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex comparedColumn = new Regex(@"([\w\]]+)\s*(=|<>|>=|<=|>|<|\blike\b)\s*$", RegexOptions.IgnoreCase);
 
-        readonly OleDbParameterCollection parameters = new OleDbParameterCollection();
-
-        public OleDbCommand() { }
+        readonly List<OleDbParameter> parameters = new List<OleDbParameter>();
 
         public OleDbCommand(string commandText, OleDbConnection connection) : this(commandText, connection, null) { }
 
@@ -224,7 +179,7 @@ namespace System.Data.OleDb
         public string CommandText { get; set; }
         public OleDbConnection Connection { get; set; }
         public OleDbTransaction Transaction { get; set; }
-        public OleDbParameterCollection Parameters { get { return parameters; } }
+        public List<OleDbParameter> Parameters { get { return parameters; } }
 
         public int ExecuteNonQuery()
         {
@@ -254,21 +209,6 @@ namespace System.Data.OleDb
                 throw new OleDbException(e.Message, e);
             }
         }
-
-        public object ExecuteScalar()
-        {
-            try
-            {
-                using (SqliteCommand c = Prepare())
-                    return c.ExecuteScalar();
-            }
-            catch (SqliteException e)
-            {
-                throw new OleDbException(e.Message, e);
-            }
-        }
-
-        public void Dispose() { }
 
         /// <summary>The SQLite command: Jet's date literals turned into text, the parameters bound by
         /// position, those bound to a Date/Time column turned into stored dates.</summary>
@@ -371,7 +311,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public sealed class OleDbDataReader : IDisposable
+    public sealed class OleDbDataReader
     {
         readonly SqliteDataReader reader;
 
@@ -380,11 +320,7 @@ namespace System.Data.OleDb
             this.reader = reader;
         }
 
-        public int FieldCount { get { return reader.FieldCount; } }
-        public bool HasRows { get { return reader.HasRows; } }
         public bool IsClosed { get { return reader.IsClosed; } }
-        public object this[int i] { get { return reader[i]; } }
-        public object this[string name] { get { return reader[name]; } }
 
         public bool Read()
         {
@@ -401,16 +337,9 @@ namespace System.Data.OleDb
         public string GetString(int i) { return reader.GetString(i); }
         public int GetInt32(int i) { return Convert.ToInt32(reader.GetValue(i)); }
         public DateTime GetDateTime(int i) { return reader.GetDateTime(i); }
-        public object GetValue(int i) { return reader.GetValue(i); }
-        public string GetName(int i) { return reader.GetName(i); }
         public bool IsDBNull(int i) { return reader.IsDBNull(i); }
 
         public void Close()
-        {
-            reader.Close();
-        }
-
-        public void Dispose()
         {
             reader.Close();
         }
@@ -418,18 +347,18 @@ namespace System.Data.OleDb
 
     public sealed class OleDbDataAdapter
     {
+        readonly OleDbCommand selectCommand;
+
         public OleDbDataAdapter(string selectCommandText, OleDbConnection connection)
         {
-            SelectCommand = new OleDbCommand(selectCommandText, connection);
+            selectCommand = new OleDbCommand(selectCommandText, connection);
         }
-
-        public OleDbCommand SelectCommand { get; set; }
 
         public int Fill(DataSet dataSet)
         {
             try
             {
-                using (SqliteDataAdapter a = new SqliteDataAdapter(SelectCommand.Prepare()))
+                using (SqliteDataAdapter a = new SqliteDataAdapter(selectCommand.Prepare()))
                     return a.Fill(dataSet);
             }
             catch (SqliteException e)

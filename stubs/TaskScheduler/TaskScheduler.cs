@@ -28,9 +28,7 @@ namespace TaskScheduler
     [Flags]
     public enum TaskFlags
     {
-        Interactive = 0x1, DeleteWhenDone = 0x2, Disabled = 0x4, StartOnlyIfIdle = 0x10, KillOnIdleEnd = 0x20,
-        DontStartIfOnBatteries = 0x40, KillIfGoingOnBatteries = 0x80, RunOnlyIfDocked = 0x100, Hidden = 0x200,
-        RunIfConnectedToInternet = 0x400, RestartOnIdleResume = 0x800, SystemRequired = 0x1000, RunOnlyIfLoggedOn = 0x2000
+        Hidden = 0x200, RunOnlyIfLoggedOn = 0x2000
     }
 
     public abstract class Trigger
@@ -106,10 +104,9 @@ namespace TaskScheduler
     {
         readonly List<Trigger> triggers = new List<Trigger>();
 
-        public int Add(Trigger trigger)
+        public void Add(Trigger trigger)
         {
             triggers.Add(trigger);
-            return triggers.Count - 1;
         }
 
         public void RemoveAt(int index)
@@ -157,7 +154,7 @@ namespace TaskScheduler
             }
         }
 
-        public string Name { get; private set; }
+        string Name { get; set; }
         public string ApplicationName { get; set; }
         public string Parameters { get; set; }
         public string WorkingDirectory { get; set; }
@@ -169,7 +166,7 @@ namespace TaskScheduler
         public short IdleWaitDeadlineMinutes { get; set; }
         public TimeSpan MaxRunTime { get; set; }
         public ProcessPriorityClass Priority { get; set; }
-        public string AccountName { get; private set; }
+        string AccountName { get; set; }
         public TriggerList Triggers { get; private set; }
 
         /// <summary>The account the task runs under; the password is not kept.</summary>
@@ -225,12 +222,9 @@ namespace TaskScheduler
             get { return File.Exists(FileOf(name)) ? new Task(FileOf(name)) : null; }
         }
 
-        public bool Delete(string name)
+        public void Delete(string name)
         {
-            if (!File.Exists(FileOf(name)))
-                return false;
             File.Delete(FileOf(name));
-            return true;
         }
 
         public IEnumerator GetEnumerator()

@@ -46,7 +46,7 @@ namespace Client.Tests
         }
 
         /// <summary>Starts an action that may wait on a dialog; returns at once.</summary>
-        public static void Begin(Action a)
+        static void Begin(Action a)
         {
             invoker.BeginInvoke(a);
         }
@@ -62,7 +62,7 @@ namespace Client.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
         }
 
-        public static object Call(object owner, string name, params object[] args)
+        static object Call(object owner, string name, params object[] args)
         {
             return Run(() => owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args));
         }
