@@ -5,10 +5,17 @@ set -e
 cd "$(dirname "$0")/.."
 dotnet build BackupClient.sln
 mkdir -p TestResults
-display=:$((90 + RANDOM % 100))
-Xvfb "$display" -screen 0 1280x1024x24 -nolisten tcp >/dev/null 2>&1 &
+# Xvfb takes a free display itself and writes its number once it accepts clients.
+rm -f TestResults/xvfb.display
+Xvfb -displayfd 3 -screen 0 1280x1024x24 -nolisten tcp 3>TestResults/xvfb.display 2>TestResults/xvfb.log &
 xvfb=$!
 trap 'kill $xvfb 2>/dev/null' EXIT
-for i in $(seq 50); do DISPLAY=$display xdotool getdisplaygeometry >/dev/null 2>&1 && break; sleep 0.2; done
-DISPLAY=$display MONO_IOMAP=all mono tests/Client.Tests/bin/Debug/xunit.console.exe \
+for i in $(seq 150); do grep -q '[0-9]' TestResults/xvfb.display && break; sleep 0.2; done
+display=:$(tr -dc '0-9' < TestResults/xvfb.display)
+if ! DISPLAY=$display xdotool getdisplaygeometry >/dev/null 2>&1; then
+  echo "Xvfb did not start:" >&2
+  cat TestResults/xvfb.log >&2
+  exit 1
+fi
+DISPLAY=$display MONO_IOMAP=all timeout 3600 mono tests/Client.Tests/bin/Debug/xunit.console.exe \
   tests/Client.Tests/bin/Debug/Client.Tests.dll -noshadow -xml TestResults/results.xml "$@"

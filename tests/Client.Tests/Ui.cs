@@ -21,17 +21,28 @@ namespace Client.Tests
         {
             var ready = new ManualResetEvent(false);
             Control created = null;
+            Exception failed = null;
             var thread = new Thread(() =>
             {
-                created = new Control();
-                created.CreateControl();
+                try
+                {
+                    created = new Control();
+                    created.CreateControl();
+                }
+                catch (Exception e)
+                {
+                    failed = e;
+                }
                 ready.Set();
-                Application.Run();
+                if (failed == null)
+                    Application.Run();
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
             ready.WaitOne();
+            if (failed != null)
+                throw new InvalidOperationException("The windows need the display of the test command", failed);
             invoker = created;
         }
 
