@@ -10,7 +10,7 @@ rm -f TestResults/xvfb.display
 Xvfb -displayfd 3 -screen 0 1280x1024x24 -nolisten tcp 3>TestResults/xvfb.display 2>TestResults/xvfb.log &
 xvfb=$!
 trap 'kill $xvfb 2>/dev/null' EXIT
-for i in $(seq 150); do grep -q '[0-9]' TestResults/xvfb.display && break; sleep 0.2; done
+for i in $(seq 300); do grep -q '[0-9]' TestResults/xvfb.display && break; sleep 0.2; done
 display=:$(tr -dc '0-9' < TestResults/xvfb.display)
 if ! DISPLAY=$display xdotool getdisplaygeometry >/dev/null 2>&1; then
   echo "Xvfb did not start:" >&2
