@@ -820,6 +820,8 @@ namespace B2Net
 		{
 			displaySchedule();
 			setDates();
+			// The schedule kind follows the tab that is shown when the dialog opens.
+			tab_step3_SelectedIndexChanged(this, EventArgs.Empty);
 			if(System.IO.File.Exists(Application.StartupPath+"\\support\\images\\icon.ico"))
 			{
 				Icon ic = new Icon(Application.StartupPath+"\\support\\images\\icon.ico");
@@ -847,15 +849,13 @@ namespace B2Net
 			DateTime dtd;
 			DateTime dt2;
 			bool flag = false;
-			// cmbSchedule is set only when the tab selection changes. Before any change it is "",
-			// which falls to default and passes.
+			// cmbSchedule is the caption of the shown tab, set when the dialog opens and on each
+			// tab change.
 			switch(cmbSchedule)
 			{
 				case "Daily":
-					// Every branch takes the time of day from dtpStartTime, the picker on the Once
-					// page. The Daily, Weekly and Monthly save methods use their own time pickers
-					// instead, so the time checked here can differ from the time that is saved.
-					dtTime=dtpStartTime.Value;
+					// Each branch checks the time of day that its save method uses.
+					dtTime=dtpStartTimeD.Value;
 					dtd = dtpDailyStart.Value;
 					dt2 = new DateTime(dtd.Year, dtd.Month, dtd.Day, dtTime.Hour, dtTime.Minute, dtTime.Second, dtTime.Millisecond);
 					// The combined date and time must not be earlier than now. An equal end date
@@ -877,7 +877,7 @@ namespace B2Net
 					}
 					break;
 				case "Monthly":
-					dtTime=dtpStartTime.Value;
+					dtTime=dtpStartTimeM.Value;
 					dtd = dtpMonthStart.Value;
 					dt2 = new DateTime(dtd.Year, dtd.Month, dtd.Day, dtTime.Hour, dtTime.Minute, dtTime.Second, dtTime.Millisecond);
 					
@@ -907,7 +907,7 @@ namespace B2Net
 					}
 					break;
 				case "Weekly":
-					dtTime=dtpStartTime.Value;
+					dtTime=dtpStartTimeW.Value;
 					dtd = dtpWeekStart.Value;
 					dt2 = new DateTime(dtd.Year, dtd.Month, dtd.Day, dtTime.Hour, dtTime.Minute, dtTime.Second, dtTime.Millisecond);
 					
@@ -927,9 +927,8 @@ namespace B2Net
 						}
 					}
 					flag = false;
-					// chkWeekEnd sits directly in grpWeekly and is excluded by name. The weekday
-					// boxes are inside panel2, so this loop never reaches them.
-					foreach(Control c in grpWeekly.Controls)
+					// The weekday boxes are inside panel2.
+					foreach(Control c in panel2.Controls)
 					{
 						if(c is CheckBox && ((CheckBox)c).Checked && c.Name != "chkWeekEnd")
 						{
@@ -1060,7 +1059,7 @@ namespace B2Net
 		{
 			try
 			{
-				// An unknown or empty type schedules nothing. Any exception from the Schedule
+				// An unknown type schedules nothing. Any exception from the Schedule
 				// methods is caught here and written to the console only.
 				switch(cmbSchedule)
 				{
@@ -1160,7 +1159,7 @@ namespace B2Net
 					}
 				}
 			}
-			WeeklyTrigger wklyTrigger = new WeeklyTrigger(short.Parse(dtTime.Hour+" "),short.Parse(dtTime.Minute+" "),DOW); 
+			WeeklyTrigger wklyTrigger = new WeeklyTrigger(short.Parse(dtTime.Hour+" "),short.Parse(dtTime.Minute+" "),DOW,short.Parse(numWeekly.Value+" ")); 
 			wklyTrigger.BeginDate = new DateTime(dtpWeekStart.Value.Year,dtpWeekStart.Value.Month,dtpWeekStart.Value.Day, dtTime.Hour, dtTime.Minute, dtTime.Second, dtTime.Millisecond);
 			if(chkWeekEnd.Checked)
 				wklyTrigger.EndDate = new DateTime(dtpWeekEnd.Value.Year,dtpWeekEnd.Value.Month,dtpWeekEnd.Value.Day, dtTime.Hour, dtTime.Minute, dtTime.Second, dtTime.Millisecond);
@@ -1482,8 +1481,9 @@ namespace B2Net
 			// systemSchedule must be loaded before delete or reschedule, because both look up the
 			// task by this name.
 			getData();
-			// If the user declines any confirmation, the method returns without running the later
-			// steps. When delete is confirmed, the method continues to the checks below.
+			// If the user declines any confirmation, or checkschedule refuses the input (it shows
+			// why), nothing is saved and the method returns without running the later steps. When
+			// delete is confirmed, the method continues to the checks below.
 			if(chkDel.Checked)
 			{
 				DialogResult dr = MessageBox.Show("Are you sure to want to remove this backup schedule?",Settings.ProductName.ToString(),MessageBoxButtons.YesNo,MessageBoxIcon.Question);
@@ -1498,7 +1498,7 @@ namespace B2Net
 			if(chkSchedule.Checked)
 			{
 				DialogResult dr = MessageBox.Show("Are you sure to want to update your backup schedule?",Settings.ProductName.ToString(),MessageBoxButtons.YesNo,MessageBoxIcon.Question);
-				if(dr == DialogResult.Yes)
+				if(dr == DialogResult.Yes && checkschedule())
 					setSchedule();
 				else
 				{
@@ -1511,7 +1511,7 @@ namespace B2Net
 			if(chkScheduleApp.Checked)
 			{
 				DialogResult dr = MessageBox.Show("Are you sure to want to add this schedule to your existing backup schedule?",Settings.ProductName.ToString(),MessageBoxButtons.YesNo,MessageBoxIcon.Question);
-				if(dr == DialogResult.Yes)
+				if(dr == DialogResult.Yes && checkschedule())
 					setSchedule();
 			}
 		}

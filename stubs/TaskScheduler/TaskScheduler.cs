@@ -55,7 +55,7 @@ namespace TaskScheduler
             switch (f[0])
             {
                 case "DailyTrigger": t = new DailyTrigger(short.Parse(d[0]), short.Parse(d[1]), short.Parse(d[2])); break;
-                case "WeeklyTrigger": t = new WeeklyTrigger(short.Parse(d[0]), short.Parse(d[1]), (DaysOfTheWeek)short.Parse(d[2])); break;
+                case "WeeklyTrigger": t = new WeeklyTrigger(short.Parse(d[0]), short.Parse(d[1]), (DaysOfTheWeek)short.Parse(d[2]), short.Parse(d[3])); break;
                 case "MonthlyTrigger":
                     t = new MonthlyTrigger(short.Parse(d[0]), short.Parse(d[1]), Array.ConvertAll(d[3].Split(','), int.Parse), (MonthsOfTheYear)short.Parse(d[2]));
                     break;
@@ -78,9 +78,9 @@ namespace TaskScheduler
 
     public class WeeklyTrigger : Trigger
     {
-        public WeeklyTrigger(short hour, short minutes, DaysOfTheWeek weekDays)
+        public WeeklyTrigger(short hour, short minutes, DaysOfTheWeek daysOfTheWeek, short weeksInterval)
         {
-            details = hour + " " + minutes + " " + (short)weekDays;
+            details = hour + " " + minutes + " " + (short)daysOfTheWeek + " " + weeksInterval;
         }
     }
 

@@ -40,23 +40,32 @@ namespace Client.Tests
             client.Dispose();
         }
 
-        [Fact]
-        public void RescheduleReplacesTheFirstTriggerOfTheTask()
+        /// <summary>Checks Re-Schedule and sets the start date of the tab's kind.</summary>
+        void Reschedule(string startPicker, DateTime start)
         {
-            TabControl tabs = Ui.Field<TabControl>(schedule, "tab_step3");
             Ui.Run(() =>
             {
                 Ui.Field<CheckBox>(schedule, "chkSchedule").Checked = true;
-                tabs.SelectedIndex = 1;
-                tabs.SelectedIndex = 0;
+                Ui.Field<DateTimePicker>(schedule, startPicker).Value = start;
             });
+        }
+
+        static string[] Triggers(string file)
+        {
+            return File.ReadAllLines(file).Where(l => l.StartsWith("Trigger=")).ToArray();
+        }
+
+        [Fact]
+        public void RescheduleOnTheShownMonthlyTabReplacesTheFirstTriggerOfTheTask()
+        {
+            Reschedule("dtpMonthStart", DateTime.Today.AddDays(1));
             Ui.Click(schedule, "btSelectMonths");
             frmMonths months = Ui.WaitFor<frmMonths>();
             Ui.Run(() =>
             {
                 CheckBox[] boxes = Ui.Field<CheckBox[]>(months, "chkMonths");
                 boxes[0].Checked = true;
-                boxes[2].Checked = true;
+                boxes[6].Checked = true;
                 Ui.Field<Button>(months, "btnOK").PerformClick();
             });
 
@@ -67,11 +76,46 @@ namespace Client.Tests
             string[] lines = File.ReadAllLines(task);
             Assert.Equal(Path.Combine(Application.StartupPath, "Backup.exe"), lines.Single(l => l.StartsWith("ApplicationName=")).Substring(16).Replace('\\', '/'));
             Assert.Contains("Parameters=\"docs\" L B", lines);
-            string[] triggers = lines.Where(l => l.StartsWith("Trigger=")).ToArray();
+            string[] triggers = Triggers(task);
             Assert.Equal(2, triggers.Length);
             Assert.StartsWith("Trigger=RunOnceTrigger|", triggers[0]);
             Assert.StartsWith("Trigger=MonthlyTrigger|", triggers[1]);
-            Assert.Equal("5", triggers[1].Split('|')[3].Split(' ')[2]);
+            Assert.Equal("65", triggers[1].Split('|')[3].Split(' ')[2]);
+        }
+
+        [Fact]
+        public void MonthlyWithNoMonthIsRefusedAndSavesNothing()
+        {
+            Array.Clear(frmSchedule.monthsSelected, 0, 12);
+            string before = File.ReadAllText(task);
+            Reschedule("dtpMonthStart", DateTime.Today.AddDays(1));
+
+            Ui.Click(schedule, "btnUpdate");
+            Ui.Answer("Yes");
+
+            Assert.Equal("Please select minimum one month for scheduling your job monthly", Ui.Answer("OK"));
+            Assert.Equal(before, File.ReadAllText(task));
+        }
+
+        [Fact]
+        public void WeeklyLaterTodayIsSavedWithItsDaysAndInterval()
+        {
+            DateTime later = DateTime.Now.AddMinutes(2);
+            Ui.Run(() => Ui.Field<TabControl>(schedule, "tab_step3").SelectedIndex = 1);
+            Reschedule("dtpWeekStart", later.Date);
+            Ui.Run(() =>
+            {
+                Ui.Field<DateTimePicker>(schedule, "dtpStartTimeW").Value = later;
+                Ui.Field<CheckBox>(schedule, "chkWeek1").Checked = true;
+                Ui.Field<NumericUpDown>(schedule, "numWeekly").Value = 2;
+            });
+
+            Ui.Click(schedule, "btnUpdate");
+            Ui.Answer("Yes");
+            Assert.Equal("Your Backup Schedule has been updated", Ui.Answer("OK"));
+
+            Assert.StartsWith("Trigger=WeeklyTrigger|", Triggers(task)[1]);
+            Assert.Equal(later.Hour + " " + later.Minute + " 2 2", Triggers(task)[1].Split('|')[3]);
         }
 
         [Fact]
