@@ -893,9 +893,10 @@ namespace B2Net
 			btnRestore_Click(sender,e);
 		}
 		/// <summary>
-		/// The restore menu item is offered only on dated-copy nodes. Original Location is forced
-		/// before the menu shows (its item can run while Show has not returned, as under Mono), so
-		/// the menu restore writes back to the source paths.
+		/// The restore menu item is offered only on dated-copy nodes, and the right-clicked copy
+		/// becomes the selection. Original Location is forced before the menu shows (its item can
+		/// run while Show has not returned, as under Mono), so the menu restore writes that copy
+		/// back to the source paths.
 		/// </summary>
 		private void treeJobs_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
@@ -909,6 +910,7 @@ namespace B2Net
 				mnuRestore.MenuItems.Clear();
 				if(nodeCurrent.SelectedImageIndex==3)
 				{
+					treeJobs.SelectedNode = nodeCurrent;
 					mnuRestore.MenuItems.Add("Restore to Original Location",new System.EventHandler(this.MenuRestore));
 				}
 				this.rdOriginal.Checked=true;

@@ -63,17 +63,30 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void RightClickRestoresToTheOriginalLocation()
+        public void RightClickRestoresThatCopyToTheOriginalLocation()
         {
+            Directory.CreateDirectory(data + "/photos");
+            File.WriteAllText(data + "/photos/p.jpg", "p");
             client.AddJob("docs", data + "/dest", "L", "O", "D:" + data + "/docs");
+            client.AddJob("photos", data + "/dest", "L", "O", "D:" + data + "/photos");
             client.Run("\"docs\" L B");
+            client.Run("\"photos\" L B");
             File.WriteAllText(data + "/docs/a.txt", "changed");
-            ChooseCopy();
+            File.WriteAllText(data + "/photos/p.jpg", "changed");
+            Ui.Click(client.Start(), "btnRestore");
+            restore = Ui.WaitFor<frmRestore>();
+            TreeView tree = Ui.Field<TreeView>(restore, "treeJobs");
+            Func<string, TreeNode> job = name => tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+            Ui.Run(() => tree.SelectedNode = job("photos"));
+            Ui.Run(() => tree.SelectedNode = job("docs"));
+            Ui.Run(() => tree.SelectedNode = job("docs").Nodes[0]);
             AnotherLocation(InstallCopy.Win(target), true);
-            Ui.RightClick(restore, () => Ui.Field<TreeView>(restore, "treeJobs").Nodes[0].Nodes[0].Nodes[0], "mnuRestore", "Restore to Original Location");
+
+            Ui.RightClick(restore, () => job("photos").Nodes[0], "mnuRestore", "Restore to Original Location");
 
             Assert.Equal("Restoration process completed.", Ui.Answer("OK"));
-            Assert.Equal("a", File.ReadAllText(data + "/docs/a.txt"));
+            Assert.Equal("p", File.ReadAllText(data + "/photos/p.jpg"));
+            Assert.Equal("changed", File.ReadAllText(data + "/docs/a.txt"));
             Assert.Empty(Directory.GetFileSystemEntries(target));
         }
     
