@@ -540,11 +540,11 @@ namespace B2Net
 				proc.StartInfo.FileName = Application.StartupPath+"\\Backup.exe";
 				if(dr.GetString(6).Equals("W"))
 				{					
-					proc.StartInfo.Arguments = lblJob.Text.Trim()+" W B";					
+					proc.StartInfo.Arguments = "\""+lblJob.Text.Trim()+"\" W B";					
 				}
 				else
 				{					
-					proc.StartInfo.Arguments = lblJob.Text.Trim()+" L B";	
+					proc.StartInfo.Arguments = "\""+lblJob.Text.Trim()+"\" L B";	
 								
 				}
 				proc.Start();

@@ -82,16 +82,16 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void BackupNowBacksUpALocalJob()
+        public void BackupNowBacksUpALocalJobWhoseNameHasASpace()
         {
-            client.AddJob("docs", data + "/dest", "L", "O", "D:" + data + "/docs");
+            client.AddJob("my docs", data + "/dest", "L", "O", "D:" + data + "/docs");
             OpenView();
 
             RightClick(Job, "Backup Now");
 
             Assert.Equal("Backup is Successful!", Ui.Answer("OK"));
-            Assert.Equal("a", File.ReadAllText(data + "/dest/docs_single/_1/a.txt"));
-            Assert.Single(client.CopyDates("docs"));
+            Assert.Equal("a", File.ReadAllText(data + "/dest/my docs_single/_1/a.txt"));
+            Assert.Single(client.CopyDates("my docs"));
         }
 
         [Fact]
