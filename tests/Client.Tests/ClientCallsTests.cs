@@ -30,6 +30,8 @@ namespace Client.Tests
 
                 Assert.Equal("#336699\n", B2Net.Core.test.ReadXML());
                 Assert.Equal(Color.FromArgb(0x33, 0x66, 0x99).ToArgb(), ((Bitmap)B2Net.Core.Themes.B2Nthemes.setheme("View")).GetPixel(0, 0).ToArgb());
+                B2Net.Core.test.WriteXML("Red");
+                Assert.Equal("Red\n", B2Net.Core.test.ReadXML());
             }
             finally
             {

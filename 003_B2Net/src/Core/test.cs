@@ -102,6 +102,7 @@ namespace B2Net.Core
                     if (reader.NodeType == XmlNodeType.Text)
                         strResult = strResult + reader.Value + "\n";
                 }
+                reader.Close();
                 
             }
             catch (System.IO.FileNotFoundException)
