@@ -6,7 +6,7 @@
 Listens on 127.0.0.1:PORT. ACCOUNTS is a file of lines "user password quota" (bytes). Whether an
 account has paid is billing: every account is unpaid until a line "paid <user>" is written to
 this program's standard input (a test's own call). It prints "ready" once it listens and serves
-until it is stopped.
+until its standard input ends, so that it ends with the test process that started it.
 
     weblog.php       user, p, jobname, stat S|C, size, wid[, path, key_date, ctype]
                      OK<id> when the account may back up, else NU (no such user or wrong
@@ -93,9 +93,9 @@ def main():
                 if len(fields) >= 3:
                     accounts[fields[0]] = {"password": fields[1], "quota": int(fields[2]), "used": 0, "paid": False}
     server = ThreadingHTTPServer(("127.0.0.1", int(sys.argv[1])), Handler)
-    threading.Thread(target=read_commands, daemon=True).start()
+    threading.Thread(target=server.serve_forever, daemon=True).start()
     print("ready", flush=True)
-    server.serve_forever()
+    read_commands()
 
 
 def read_commands():
