@@ -503,11 +503,19 @@ namespace B2Net
 							// posted.
 							nvc.Add("p",test.expandThis(dr.GetString(2)));
 							dr.Close();
-							byte[] response=wc.UploadValues(url, "POST", nvc);
-							string webResponse=System.Text.Encoding.ASCII.GetString(response);
+							string webResponse="";
+							try
+							{
+								byte[] response=wc.UploadValues(url, "POST", nvc);
+								webResponse=System.Text.Encoding.ASCII.GetString(response);
+							}
+							catch(System.Net.WebException)
+							{
+							}
 							// Only a server reply whose first character is 'O' lets the online
-							// restore go on.
-							if(webResponse[0]!='O')
+							// restore go on; no reply (the server cannot be reached or fails) stops
+							// it as a refusal does.
+							if(!webResponse.StartsWith("O"))
 							{
 								strOptions="Cannot complete restoration process since user authentication could not be done in the server.";
 								con.Close();
@@ -539,10 +547,11 @@ namespace B2Net
 					p.StartInfo.Arguments ="\""+lblJob.Text.Trim()+"\" L R \""+lblVersion.Text.ToString()+"\""+strOptions;
 				}
 				p.Start();
-				p.WaitForExit();
 				// Anything Backup.exe writes to standard output is treated as an error report;
-				// empty output means success.
+				// empty output means success. It is read before the wait, so a long report
+				// cannot fill the pipe and stop Backup.exe.
 				strOptions=p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
 				if(strOptions.Length>0)
 				{
 					strOptions ="Restoration process completed with the following errors.\n"+strOptions;
@@ -583,6 +592,7 @@ namespace B2Net
 					
 				}
 				dr.Close();
+				con.Close();
 
 
 				if(enkey != "Default")
@@ -630,7 +640,8 @@ namespace B2Net
 		/// <summary>
 		/// Builds the option string passed to Backup.exe after the job name, mode and version. The
 		/// fields are the overwrite flag, the location flag, and for another location the
-		/// keep-structure flag and the quoted folder. Overwrite with Original Location gives " 1 0
+		/// keep-structure flag and the quoted folder (a trailing backslash dropped, as it would
+		/// escape the closing quote). Overwrite with Original Location gives " 1 0
 		/// ". No overwrite, folder C:\Out and structure kept gives " 0 1 1 \"C:\Out\"".
 		/// </summary>
 		private void btnRestore_Click(object sender, System.EventArgs e)
@@ -655,7 +666,7 @@ namespace B2Net
 							strOptions+="1 ";
 						else
 							strOptions+="0 ";
-						strOptions+="\""+txtCustom.Text+"\"";
+						strOptions+="\""+txtCustom.Text.TrimEnd('\\')+"\"";
 						
 					}
 
@@ -685,13 +696,16 @@ namespace B2Net
 					progress.Update();
 					progress.Update();
 					// The restore runs on its own thread while this loop pumps messages, so the
-					// progress window keeps painting. strOptions is read only after the thread has
-					// ended.
+					// progress window keeps painting. The form is disabled meanwhile, so the job,
+					// the copy and strOptions stay as the thread reads them; strOptions is read
+					// only after the thread has ended.
 					Thread restore=new Thread(new ThreadStart(this.restoreLocalCopy));
 						
 					restore.Start();
+					Enabled=false;
 					while(restore.IsAlive)
 						Application.DoEvents();
+					Enabled=true;
 					progress.Close(this,null);
 					MessageBox.Show(strOptions,Settings.ProductName,MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}

@@ -55,10 +55,27 @@ namespace Client.Tests
             Assert.Equal("Your Selection is docs(" + client.CopyDates("docs")[0] + ")", Ui.Run(() => Ui.Field<Label>(restore, "lblDet").Text));
             Assert.True(Ui.Run(() => Ui.Field<RadioButton>(restore, "rdLocal").Checked));
 
-            AnotherLocation(InstallCopy.Win(target), false);
+            AnotherLocation(InstallCopy.Win(target) + "\\", false);
             Ui.Click(restore, "btnRestore");
 
             Assert.Equal("Restoration process completed.", Ui.Answer("OK"));
+            Assert.Equal("a", File.ReadAllText(target + "/BackupSol_bk/docs/a.txt"));
+        }
+
+        [Fact]
+        public void ALongErrorReportIsShownAndTheRestDone()
+        {
+            client.AddJob("docs", data + "/dest", "L", "O", "D:" + data + "/docs");
+            client.Run("\"docs\" L B");
+            client.Exec("with recursive n(i) as (select 1 union all select i+1 from n where i<3000) " +
+                "insert into tbl_jobdetails(njob_id,vname,vsource,vsource_type,vdest_type) select 1,'docs','\\gone\\f.txt','F','L' from n");
+            client.Exec("insert into tbl_jobprocess select 'docs',njob_det_id,'\\gone\\copy',(select ddateofcopy from tbl_jobprocess) from tbl_jobdetails where vsource_type='F'");
+            ChooseCopy();
+            AnotherLocation(InstallCopy.Win(target), false);
+
+            Ui.Click(restore, "btnRestore");
+
+            Assert.StartsWith("Restoration process completed with the following errors.\nThe source file doesn't exist.", Ui.Answer("OK"));
             Assert.Equal("a", File.ReadAllText(target + "/BackupSol_bk/docs/a.txt"));
         }
 
@@ -143,7 +160,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void UnpaidAccountCannotRestoreOnline()
+        public void UnpaidAccountOrStoppedServerCannotRestoreOnline()
         {
             client.Dispose();
             client = new ClientFolder(paid: false);
@@ -154,6 +171,10 @@ namespace Client.Tests
 
             Ui.Click(restore, "btnRestore");
 
+            Assert.Equal("Cannot complete restoration process since user authentication could not be done in the server.", Ui.Answer("OK"));
+
+            client.Web.Dispose();
+            Ui.Click(restore, "btnRestore");
             Assert.Equal("Cannot complete restoration process since user authentication could not be done in the server.", Ui.Answer("OK"));
             Assert.Empty(Directory.GetFileSystemEntries(target));
         }
