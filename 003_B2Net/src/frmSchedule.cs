@@ -33,6 +33,8 @@ namespace B2Net
 		public string destin;
 		public string schName ="";
 		string cmbSchedule = "";
+		// Set while Add to existing Schedule saves: the new trigger joins the task's triggers.
+		bool addSchedule = false;
 		public string jschedule="";
 		public string systemSchedule ="";
 		private System.Windows.Forms.CheckBox chkScheduleApp;
@@ -1060,7 +1062,7 @@ namespace B2Net
 			try
 			{
 				// An unknown type schedules nothing. Any exception from the Schedule
-				// methods is caught here and written to the console only.
+				// methods is caught here, written to the console and shown to the user.
 				switch(cmbSchedule)
 				{
 					case "Daily":
@@ -1098,6 +1100,7 @@ namespace B2Net
 			catch(Exception ex)
 			{
 				Console.WriteLine(ex.ToString());
+				MessageBox.Show("Your Backup Schedule could not be updated", Settings.ProductName.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 		}
 		
@@ -1257,16 +1260,18 @@ namespace B2Net
 			{
 				try
 				{
-					// The loop exits only after the lookup and the removal of the first trigger
-					// both succeed. A failure is retried with no limit, so a missing task or one
-					// with no triggers keeps this loop spinning on the UI thread.
+					// The loop exits after the lookup and the removal of the first trigger (none is
+					// removed when a schedule is added) succeed. A failure, such as a missing task
+					// or one with no triggers, is passed on to setSchedule, which shows it.
 					tsk = sh.Tasks[systemSchedule.ToString()]; //Taskname
-		  			tsk.Triggers.RemoveAt(0);
+					if(!addSchedule)
+		  				tsk.Triggers.RemoveAt(0);
 		   			Flag = false;
 				}
 				catch(Exception)
 				{
 					Console.WriteLine("An Exception has occured");
+					throw;
 				}	
 			}
 			foreach(Task tswrite in sh.Tasks)
@@ -1292,7 +1297,8 @@ namespace B2Net
 			tsk.Priority = System.Diagnostics.ProcessPriorityClass.High;
 			tsk.WorkingDirectory = Application.StartupPath;
 			// The new trigger is added only after the first old one has been removed, so a
-			// reschedule replaces that trigger instead of piling up a second one.
+			// reschedule replaces that trigger instead of piling up a second one; an added
+			// schedule keeps the old ones.
 			tsk.Triggers.Add(dtr);
 			// scheduleflag runs the task as the current user with no password, and then replaces
 			// the Hidden flag set above with RunOnlyIfLoggedOn. Otherwise the stored account and
@@ -1413,19 +1419,20 @@ namespace B2Net
 				
 				try
 				{
-					// Each failed lookup is retried with no limit, so a job whose task name is not
-					// in the scheduler hangs the dialog here.
+					// A failed lookup ends the loop as a found task does, with no task.
 					t = sch.Tasks[systemSchedule.ToString()];
 					Flag = false;
 				}
 				catch  (Exception ex)
 				{
 					Console.WriteLine(ex.ToString());
+					Flag = false;
 				}	
 			}
-			// The task object is disposed after it is found, and the task is removed from the
+			// The task object, when one is found, is disposed, and the task is removed from the
 			// scheduler, as frmView's delete does.
-			t.Dispose();            
+			if(t != null)
+				t.Dispose();            
 			sch.Tasks.Delete(systemSchedule.ToString());
 			MessageBox.Show("Backup schedule removed successfully!!", Settings.ProductName.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
@@ -1506,13 +1513,17 @@ namespace B2Net
 					return;
 				}
 			}
-			// This runs setSchedule again, so if both Re-Schedule and this box are checked, the
-			// trigger replacement happens twice.
+			// This runs setSchedule again and adds the new trigger beside the task's triggers, so
+			// if both Re-Schedule and this box are checked, the trigger is replaced and then added.
 			if(chkScheduleApp.Checked)
 			{
 				DialogResult dr = MessageBox.Show("Are you sure to want to add this schedule to your existing backup schedule?",Settings.ProductName.ToString(),MessageBoxButtons.YesNo,MessageBoxIcon.Question);
 				if(dr == DialogResult.Yes && checkschedule())
+				{
+					addSchedule = true;
 					setSchedule();
+					addSchedule = false;
+				}
 			}
 		}
 

@@ -131,6 +131,47 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void AddToExistingScheduleKeepsTheTriggersOfTheTask()
+        {
+            frmSchedule.monthsSelected[0] = 1;
+            Ui.Run(() =>
+            {
+                Ui.Field<CheckBox>(schedule, "chkScheduleApp").Checked = true;
+                Ui.Field<DateTimePicker>(schedule, "dtpMonthStart").Value = DateTime.Today.AddDays(1);
+            });
+
+            Ui.Click(schedule, "btnUpdate");
+            Assert.Equal("Are you sure to want to add this schedule to your existing backup schedule?", Ui.Answer("Yes"));
+            Assert.Equal("Your Backup Schedule has been updated", Ui.Answer("OK"));
+
+            string[] triggers = Triggers(task);
+            Assert.Equal(3, triggers.Length);
+            Assert.StartsWith("Trigger=DailyTrigger|", triggers[0]);
+            Assert.StartsWith("Trigger=MonthlyTrigger|", triggers[2]);
+        }
+
+        [Fact]
+        public void AMissingTaskIsReportedInsteadOfLookedForWithoutEnd()
+        {
+            File.Delete(task);
+            frmSchedule.monthsSelected[0] = 1;
+            Reschedule("dtpMonthStart", DateTime.Today.AddDays(1));
+
+            Ui.Click(schedule, "btnUpdate");
+            Ui.Answer("Yes");
+            Assert.Equal("Your Backup Schedule could not be updated", Ui.Answer("OK"));
+
+            Ui.Run(() =>
+            {
+                Ui.Field<CheckBox>(schedule, "chkSchedule").Checked = false;
+                Ui.Field<CheckBox>(schedule, "chkDel").Checked = true;
+            });
+            Ui.Click(schedule, "btnUpdate");
+            Ui.Answer("Yes");
+            Assert.Equal("Backup schedule removed successfully!!", Ui.Answer("OK"));
+        }
+
+        [Fact]
         public void ClosingReenablesTheView()
         {
             Ui.Run(() => schedule.Close());
