@@ -588,6 +588,7 @@ namespace B2Net
 				string strq = "SELECT nlog_id, vjob_name, vschedule_status,vreason, ddate, vaction, vstart_status,";
 				strq = strq + " vend_status FROM tbl_schedule_log  WHERE ddate >= #"+t+"# and vaction='B' ORDER BY vschedule_status,vjob_name;";
 				DataSet ds = Utility.GetReader(ref dbconn, strq);
+				dbconn.Close();
 			
 				if(ds.Tables[0].Rows.Count > 0) 
 				{
@@ -1024,16 +1025,16 @@ namespace B2Net
 									proc.StartInfo.UseShellExecute = false;
 									proc.StartInfo.RedirectStandardOutput = true;
 									proc.StartInfo.FileName = sshdir+"ssh-execute.bat";																		
-									proc.StartInfo.Arguments = "\"rm -rf ~/"+lblJob.Text.Trim()+"_single"+" && rm -rf ~/"
-										+lblJob.Text.Trim()+"_multiple"+
-										" && echo \\\"use "+Settings.MdbName+"; Select (@var:=COALESCE(sum(wjd.isize),0))  from "+
+									proc.StartInfo.Arguments = "\"rm -rf ~/"+shellQuote(lblJob.Text.Trim()+"_single")+" && rm -rf ~/"
+										+shellQuote(lblJob.Text.Trim()+"_multiple")+
+										" && echo "+shellQuote("use "+Settings.MdbName+"; Select (@var:=COALESCE(sum(wjd.isize),0))  from "+
 										"tbl_webjobs wj inner join tbl_web_job_details wjd on wj.nwj_id = wjd.iwj_id where wj.vjob_name='"+
-										lblJob.Text.Trim()+"' AND vuser_name='"+frmMain.pubUserName+
+										sqlText(lblJob.Text.Trim())+"' AND vuser_name='"+sqlText(frmMain.pubUserName)+
 										"'; Select (@id:= nwj_id) from tbl_webjobs where "+
-										" vjob_name='"+lblJob.Text.Trim()+"' AND vuser_name='"+frmMain.pubUserName+
+										" vjob_name='"+sqlText(lblJob.Text.Trim())+"' AND vuser_name='"+sqlText(frmMain.pubUserName)+
 										"'; Delete from tbl_web_job_details where iwj_id = @id; Delete from tbl_webjobs where nwj_id=@id; "+
 										" Update tbl_user_mast set nactual_space = nactual_space - @var where vuser_name='"+
-										frmMain.pubUserName+"';\\\" | mysql -u "+Settings.MdbUser+" --password='"+Settings.MdbPass+"'\"";																
+										sqlText(frmMain.pubUserName)+"';")+" | mysql -u "+Settings.MdbUser+" --password="+shellQuote(Settings.MdbPass)+"\"";																
 									proc.Start();
 									while(!proc.HasExited)
 										{
@@ -1294,13 +1295,13 @@ namespace B2Net
 									proc.StartInfo.UseShellExecute = false;
 									proc.StartInfo.RedirectStandardOutput = true;
 									proc.StartInfo.FileName = sshdir+"ssh-execute.bat";
-									proc.StartInfo.Arguments = "\"rm -rf "+strdel+" &&  echo \\\"use "+Settings.MdbName+"; Select (@var:=COALESCE(wjd.isize,0)),(@id:=wjd.iwjd_id)  from "+
+									proc.StartInfo.Arguments = "\"rm -rf "+shellQuote(strdel)+" &&  echo "+shellQuote("use "+Settings.MdbName+"; Select (@var:=COALESCE(wjd.isize,0)),(@id:=wjd.iwjd_id)  from "+
 										"tbl_webjobs wj inner join tbl_web_job_details wjd on wj.nwj_id = wjd.iwj_id where wj.vjob_name='"+
-										lblJob.Text.Trim()+
-										"' AND vuser_name='"+frmMain.pubUserName+
+										sqlText(lblJob.Text.Trim())+
+										"' AND vuser_name='"+sqlText(frmMain.pubUserName)+
 										"' AND wjd.dldate='"+dateval.Year+"/"+dateval.Month+"/"+dateval.Day+" "+dateval.Hour+":"+dateval.Minute+":"+dateval.Second+"'; Delete from tbl_web_job_details where iwjd_id = @id; "+
 										" Update tbl_user_mast set nactual_space = nactual_space - @var where vuser_name='"+
-										frmMain.pubUserName+"';\\\" | mysql -u "+Settings.MdbUser+" --password='"+Settings.MdbPass+"'\"";
+										sqlText(frmMain.pubUserName)+"';")+" | mysql -u "+Settings.MdbUser+" --password="+shellQuote(Settings.MdbPass)+"\"";
 									proc.Start();
 									while(!proc.HasExited)
 									{
@@ -1315,11 +1316,14 @@ namespace B2Net
 										"' AND wjd.dldate='"+dateval.Year+"/"+dateval.Month+"/"+dateval.Day+" "+dateval.Hour+":"+dateval.Minute+":"+dateval.Second+"'; Delete from tbl_web_job_details where iwjd_id = @id; "+
 										" Update tbl_user_mast set nactual_space = nactual_space - @var where vuser_name='"+
 										frmMain.pubUserName+"';\"\" | mysql -u "+Settings.MdbUser+" --password='"+Settings.MdbPass+"'\"";
-									deleteRoutine(frmMain.pubUserName,Settings.WebServer,strCommand);																								
+									// The same command over ssh.exe runs only when the first one failed, so the
+									// copy and its space are not taken off twice.
+									if(proc.ExitCode != 0)
+										deleteRoutine(frmMain.pubUserName,Settings.WebServer,strCommand);																								
 									blnError = blnError|true;	
 									if(strdelete.Equals("O"))
 									{
-										proc.StartInfo.Arguments = "\"mkdir ~/"+lblJob.Text.Trim()+"_single"+"\"";										
+										proc.StartInfo.Arguments = "\"mkdir ~/"+shellQuote(lblJob.Text.Trim()+"_single")+"\"";										
 										proc.Start();
 										while(!proc.HasExited)
 										{
@@ -1472,6 +1476,18 @@ namespace B2Net
 		}
 
 		#region delete the remote webserver files
+		/// <summary>A value as one word of the server's shell: in single quotes, each ' closed and reopened.</summary>
+		private static string shellQuote(string value)
+		{
+			return "'"+value.Replace("'","'\\''")+"'";
+		}
+
+		/// <summary>A value inside a quoted SQL string of the server's database: each ' doubled.</summary>
+		private static string sqlText(string value)
+		{
+			return value.Replace("'","''");
+		}
+
 		private void deleteRoutine(string LUser,string activeserver,string strCommand)
 		{								
 			System.Diagnostics.Process proc = new System.Diagnostics.Process();

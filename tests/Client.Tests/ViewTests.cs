@@ -152,6 +152,32 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void DeletesOnTheServerKeepANameWithASpaceWhole()
+        {
+            client.AddJob("my web", "", "W", "N", "D:" + data + "/docs");
+            string home = client.Web.ServerRoot + "/home/alice";
+            foreach (string copy in new[] { "1", "2" })
+            {
+                Directory.CreateDirectory(home + "/my web_multiple/my web" + copy + "/_1");
+                client.Exec("insert into tbl_jobprocess values('my web',1,?,?)", "alice@127.0.0.1:/home/alice/my web_multiple/my web" + copy + "/_1/", "2026-12-0" + copy + " 10:00:00");
+            }
+            Directory.CreateDirectory(home + "/my");
+            OpenView();
+            Select(Job);
+
+            RightClick(() => Job().Nodes[0], "Delete this Backup Copy");
+            Ui.Answer("Yes");
+            Assert.Equal("The deletion process is complete", Ui.Answer("OK"));
+            Assert.Single(Directory.GetDirectories(home + "/my web_multiple"));
+
+            RightClick(Job, "Delete this Backup");
+            Assert.Equal("Are you sure you want to delete this Backup?", Ui.Answer("Yes"));
+            Assert.Equal("The deletion process is complete", Ui.Answer("OK"));
+            Assert.False(Directory.Exists(home + "/my web_multiple"));
+            Assert.True(Directory.Exists(home + "/my"));
+        }
+
+        [Fact]
         public void DeleteCopyRemovesItsFolderAndRow()
         {
             client.AddJob("docs", data + "/dest", "L", "N", "D:" + data + "/docs");
