@@ -155,8 +155,9 @@ namespace B2Net.Core
 
                 obj.CompactDatabase(strConnStr, strNewDBConnStr);
 
-                File.Delete(strDBPath);
-                File.Move("FileTmp.mdb", strDBPath);
+                // The compacted copy takes the database's place in one step, so a failure leaves
+                // the database as it was.
+                File.Replace("FileTmp.mdb", strDBPath, null);
             }
             catch (Exception)
             {
