@@ -3,7 +3,7 @@ using SSHChannel;
 
 // Example: SSHExample <user> <server> <ssh client> <home folder>
 // Starts the SSH client with HOME set to <home folder> and prints whether
-// <home folder>/.ssh/known_hosts exists afterwards.
+// the client ran (no hang, no exit code 255) and <home folder>/.ssh/known_hosts exists afterwards.
 class Program
 {
     static int Main(string[] args)

@@ -80,16 +80,32 @@ namespace SSHChannel
             try
             {
                 process = Process.Start(startInfo);
-                // This waits with no timeout.
-                process.WaitForExit();
+                // The client has no input, so one that waits for a password or a stalled host is
+                // stopped after 30 seconds, time enough for a first login.
+                if (!process.WaitForExit(30000))
+                {
+                    process.Kill();
+                    return false;
+                }
+                // ssh exits with 255 when it fails itself (login, connection); other codes are the
+                // remote command's, and mkdir fails once the folder exists.
+                if (process.ExitCode == 255)
+                {
+                    return false;
+                }
             }
             catch (Exception exc)
             {
                 Console.WriteLine(exc.ToString());
                 Console.WriteLine("Reached here");
+                return false;
             }
-            // The result depends only on whether known_hosts exists under SSHPath, not on the exit
-            // code. SSHPath must end with a path separator, because the file name is appended
+            finally
+            {
+                process.Dispose();
+            }
+            // Once ssh has run, the result depends on whether known_hosts exists under SSHPath.
+            // SSHPath must end with a path separator, because the file name is appended
             // directly.
             if (File.Exists(knownhosts + "known_hosts") == true)
             {

@@ -32,5 +32,24 @@ namespace Client.Tests
             Assert.False(SSHMode.createSSHConnection("-oProxyCommand=x", "127.0.0.1", home + ".ssh/", client, home));
             Assert.False(File.Exists(marker));
         }
+
+        [Theory]
+        [InlineData("exec sleep 60")] // waits for a password: stopped after 30 s
+        [InlineData("exit 255")] // login failed
+        [InlineData(null)] // no client at that path
+        public void FailedClientGivesFalseThoughTheHostIsRecorded(string script)
+        {
+            string home = Helpers.TempDir("sshhome") + "/";
+            Directory.CreateDirectory(home + ".ssh");
+            File.WriteAllText(home + ".ssh/known_hosts", "127.0.0.1 stub-host-key\n");
+            string client = home + "client";
+            if (script != null)
+            {
+                File.WriteAllText(client, "#!/bin/sh\n" + script + "\n");
+                Helpers.Sh("chmod +x '" + client + "'");
+            }
+
+            Assert.False(SSHMode.createSSHConnection("alice", "127.0.0.1", home + ".ssh/", client, home));
+        }
     }
 }
