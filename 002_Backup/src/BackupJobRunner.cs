@@ -658,7 +658,8 @@ namespace Backup
                     }
                     catch (Exception e)
                     {
-                        //WEB ACCESS NOT AVAILABLE.
+                        //WEB ACCESS NOT AVAILABLE: the updation is incomplete. rData still holds the first reply, which the check below passes.
+                        reportError(ref conn, jobName, "WI", "Web based updation incomplete.");
                     }
                     retData = System.Text.Encoding.ASCII.GetString(rData);
 

@@ -77,6 +77,22 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ServerDownForTheFinalStatusIsRecorded()
+        {
+            install.AddAccount("alice", "secret");
+            web.MarkPaid("alice");
+            // ssh-execute.bat runs just before the final weblog.php call: it stops the web server first.
+            string tool = install.Dir + "/rsync/ssh-execute.bat";
+            File.Move(tool, tool + ".orig");
+            File.WriteAllText(tool, "#!/bin/sh\nkill -9 " + web.Pid + "\nexec '" + tool + ".orig' \"$@\"\n");
+            Helpers.Sh("chmod +x '" + tool + "'");
+
+            install.Run("\"web\" W B");
+
+            Assert.Equal(new[] { "Web based updation incomplete." }, Errors);
+        }
+
+        [Fact]
         public void WebRestoreBringsTheCopyToAnotherLocation()
         {
             install.AddAccount("alice", "secret");

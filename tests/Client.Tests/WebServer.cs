@@ -31,6 +31,8 @@ namespace Client.Tests
             process.StandardOutput.ReadLine();
         }
 
+        public int Pid { get { return process.Id; } }
+
         public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
 
         /// <summary>Billing: marks an account paid, as only a test may.</summary>
