@@ -57,6 +57,7 @@ namespace Backup
                 }
                 catch(Exception e)
                 {
+                    Console.WriteLine(e.Message);
                 }
             }
             else
@@ -81,6 +82,7 @@ namespace Backup
                     }
                 }catch(Exception e)
                 {
+                    Console.WriteLine(e.Message);
                 }
             }
         }
@@ -541,6 +543,7 @@ namespace Backup
                 {
                     oreader.Close();
                     reportError(ref conn, jobName, "NW", "Not a web based job.");
+                    conn.Close();
                     return;
                 }
 
@@ -566,6 +569,8 @@ namespace Backup
                     if (!retVal)
                     {
                         //dead host
+                        oreader.Close();
+                        conn.Close();
                         return;
                     }
                 }
@@ -1062,6 +1067,8 @@ namespace Backup
                 if (oreader.GetString(6).Equals("L"))
                 {
                     //no need to restore the data, since it is Backup to a local drive.
+                    oreader.Close();
+                    conn.Close();
                     return false;
                 }
 
@@ -1224,6 +1231,7 @@ namespace Backup
                                 }
                                 catch (Exception e)
                                 {
+                                    Console.WriteLine("Cannot restore " + oreader.GetString(3) + "\n");
                                 }
                             } while (oreader.Read());
                         }
@@ -1269,6 +1277,8 @@ namespace Backup
                         catch (Exception e)
                         {
                             Console.WriteLine("Cannot create restoration directory.");
+                            oreader.Close();
+                            conn.Close();
                             return false;
                         }
 
@@ -1323,6 +1333,7 @@ namespace Backup
                                 }
                                 catch (Exception e)
                                 {
+                                    Console.WriteLine("Cannot restore " + oreader.GetString(3) + "\n");
                                 }
                             } while (oreader.Read());
                         }
@@ -1387,11 +1398,14 @@ namespace Backup
                                 }
                                 catch (Exception e)
                                 {
+                                    Console.WriteLine("Cannot restore " + oreader.GetString(3) + "\n");
                                 }
                             } while (oreader.Read());
                         }
                     }
             }
+            oreader.Close();
+            conn.Close();
             return true;
         }
 		private static Boolean createSSHConnection(String strLinuxUser, String activeServer, String strCom)
@@ -1435,9 +1449,11 @@ namespace Backup
             catch (Exception e)
             {
                 Console.WriteLine("Reached here");
+                return false;
             }
 
-            if (File.Exists(sourcePath+"known_hosts"))
+            //ssh ends with 255 when it cannot reach the host; the command itself may fail (folders present).
+            if (File.Exists(sourcePath+"known_hosts") && sshProcess.ExitCode != 255)
             {
                 return true;
             }
@@ -1479,6 +1495,8 @@ namespace Backup
                 if (oreader.GetString(6).Equals("W"))
                 {
                     //no need to restore the data, since it is Backup to Web Server.
+                    oreader.Close();
+                    conn.Close();
                     return false;
                 }
                     if(strLocation.Equals("0"))
@@ -1725,6 +1743,8 @@ namespace Backup
                         catch (Exception e)
                         {
                             Console.WriteLine("Cannot create restoration directory.");
+                            oreader.Close();
+                            conn.Close();
                             return false;
                         }
 
@@ -1898,6 +1918,8 @@ namespace Backup
                         }
                     }
             }
+            oreader.Close();
+            conn.Close();
             return true;
         }
 		#endregion
