@@ -1444,7 +1444,12 @@ namespace Backup
             try
             {
                 sshProcess = Process.Start(pStartInfo);
-                sshProcess.WaitForExit();
+                //ssh has no input here: one that waits for a password or a stalled host is stopped after 30 seconds.
+                if (!sshProcess.WaitForExit(30000))
+                {
+                    sshProcess.Kill();
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -1698,6 +1703,7 @@ namespace Backup
                                 }
                                 catch (Exception e)
                                 {
+                                    Console.WriteLine("Cannot restore " + oreader.GetString(3) + "\n");
                                 }
                             } while (oreader.Read());
                         }
@@ -1834,6 +1840,7 @@ namespace Backup
                                 }
                                 catch (Exception e)
                                 {
+                                    Console.WriteLine("Cannot restore " + oreader.GetString(3) + "\n");
                                 }
                             } while (oreader.Read());
                         }
@@ -1913,6 +1920,7 @@ namespace Backup
                                 }
                                 catch (Exception e)
                                 {
+                                    Console.WriteLine("Cannot restore " + oreader.GetString(3) + "\n");
                                 }
                             } while (oreader.Read());
                         }
