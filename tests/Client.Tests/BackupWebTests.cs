@@ -93,6 +93,18 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void SshThatWaitsForAPasswordIsStoppedAndNothingIsCopied()
+        {
+            install.AddAccount("alice", "secret");
+            web.MarkPaid("alice");
+            File.WriteAllText(install.Dir + "/rsync/ssh.exe", "#!/bin/sh\nexec sleep 600\n");
+
+            install.Run("\"web\" W B");
+
+            Assert.False(Directory.Exists(Home + "/web_single"));
+        }
+
+        [Fact]
         public void WebRestoreBringsTheCopyToAnotherLocation()
         {
             install.AddAccount("alice", "secret");
