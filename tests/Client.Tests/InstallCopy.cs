@@ -56,7 +56,7 @@ namespace Client.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             if (File.Exists(file))
                 File.Delete(file);
-            ExecIn(file, File.ReadAllText(Path.Combine(Helpers.Root, "002_Backup/data/Backup.sql")));
+            ExecIn(file, File.ReadAllText(Path.Combine(Helpers.Root, "Backup/data/Backup.sql")));
         }
 
         public static void ExecIn(string file, string sql, params object[] values)

@@ -11,7 +11,7 @@ namespace Client.Tests
         public void ValuesAreDecryptedAndFallBackWhenConfigIsMissingOrUnreadable()
         {
             string config = Path.Combine(Application.StartupPath, "config.xml");
-            string shipped = File.ReadAllText(Path.Combine(Helpers.Root, "002_Backup/config.xml"));
+            string shipped = File.ReadAllText(Path.Combine(Helpers.Root, "Backup/config.xml"));
             try
             {
                 File.WriteAllText(config, shipped);
