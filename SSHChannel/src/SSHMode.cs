@@ -28,7 +28,7 @@ namespace SSHChannel
                 // Values are joined into one argument string, so whitespace, quotes and
                 // backslashes are refused to keep them from splitting the string or changing its
                 // quoting.
-                if (Char.IsWhiteSpace(ch) || ch == '"' || ch == '\'' || ch == '\\' || ch == '@' && false)
+                if (Char.IsWhiteSpace(ch) || ch == '"' || ch == '\'' || ch == '\\')
                 {
                     return false;
                 }
@@ -44,29 +44,24 @@ namespace SSHChannel
             }
 
             Process process = new Process();
-            String knownhosts = SSHPath;
 
             String remoteCommand = "\"mkdir ~/tst\"";
             // accept-new records an unknown host key without prompting, so the first login can run
             // with no window.
             String arguments = "-o StrictHostKeyChecking=accept-new " + LinuxUser + "@" + activeServer + " 'sh -c " + remoteCommand + "'";
-            String filename = ExePath;
-            process = new Process();
-            String tempfolder = RSyncPath;
-            ProcessStartInfo startInfo = new ProcessStartInfo(filename);
+            ProcessStartInfo startInfo = new ProcessStartInfo(ExePath);
             startInfo.UseShellExecute = false;
             // The bundled folder is appended last, so earlier PATH entries take precedence.
             string savedPath = process.StartInfo.EnvironmentVariables["PATH"];
-            savedPath = savedPath + ";" + tempfolder;
+            savedPath = savedPath + ";" + RSyncPath;
 
             try
             {
                 startInfo.EnvironmentVariables["path"] = savedPath;
                 startInfo.EnvironmentVariables["CYGWIN"] = "binmode tty";
                 startInfo.EnvironmentVariables["TERM"] = "ansi";
-                String userName = LinuxUser;
-                startInfo.EnvironmentVariables["USERNAME"] = userName;
-                startInfo.EnvironmentVariables["HOME"] = tempfolder;
+                startInfo.EnvironmentVariables["USERNAME"] = LinuxUser;
+                startInfo.EnvironmentVariables["HOME"] = RSyncPath;
                 startInfo.EnvironmentVariables["RSYNC_RSH"] = "ssh.exe";
                 startInfo.CreateNoWindow = true;
                 startInfo.Arguments = arguments;
@@ -107,7 +102,7 @@ namespace SSHChannel
             // Once ssh has run, the result depends on whether known_hosts exists under SSHPath.
             // SSHPath must end with a path separator, because the file name is appended
             // directly.
-            if (File.Exists(knownhosts + "known_hosts") == true)
+            if (File.Exists(SSHPath + "known_hosts") == true)
             {
                 return true;
             }
