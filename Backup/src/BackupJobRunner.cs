@@ -19,7 +19,7 @@ namespace Backup
         static void Main(string[] args)
         {
             ServicePointManager.CertificatePolicy = new MyPolicy();
-            if (args[2].ToString().Equals("R"))
+            if (args[2].Equals("R"))
             {
                 try
                 {
@@ -39,7 +39,7 @@ namespace Backup
                         strMDS=args[6];
                         strCustom=args[7];
                     }
-                    if(args[1].ToString().Equals("W"))
+                    if(args[1].Equals("W"))
                     {
                         if(Backup.core.Utility.checkForFiles())
                         {
@@ -65,11 +65,11 @@ namespace Backup
                 Console.WriteLine("Do not close this window!  Backup2net data backup in progress... ");
                 try
                 {
-                    if(args[1].ToString().Equals("L"))
+                    if(args[1].Equals("L"))
                     {
                         copyMain(args[0]);
                     }
-                    else if(args[1].ToString().Equals("W"))
+                    else if(args[1].Equals("W"))
                     {
                         if(Backup.core.Utility.checkForFiles())
                         {
@@ -416,7 +416,6 @@ namespace Backup
         }
         private static void copyWeb(String jobName)
 		{
-			String sourcePath = Backup.core.Settings.SSHPathRsync;
 			Hashtable htJID=new Hashtable();
 			String webURL=Backup.core.Settings.WebUrl;
 			WebClient wC=new WebClient();
@@ -426,7 +425,7 @@ namespace Backup
 			String iData="",fData="",webId="";
             //Get Details from tbl_user_details
 			
-			String jwUser="",jwName="",jwPass="",parameter;
+			String jwUser="",jwName="",jwPass="";
 			String webLocalFolder,ft_flag="";
 			
 			OleDbConnection conn;
@@ -547,8 +546,7 @@ namespace Backup
                     return;
                 }
 
-                String cygPath,path,cPath;
-                String strParam;
+                String cygPath;
                 String strTransfer;
                 
                 cygPath = Backup.core.Settings.SSHPath + @"\";
@@ -790,10 +788,7 @@ namespace Backup
         private static void invokeRsyncDir(String username, String strCommand)
 		{
 			Process rsyncp=new Process();
-            String sourcePath = Backup.core.Settings.SSHPathRsync;
-			String strParam=strCommand;
 			String strPathRsync =System.Windows.Forms.Application.StartupPath+ "\\rsync\\rsync.exe";
-			rsyncp=new Process();
             String binPath = System.Windows.Forms.Application.StartupPath + "\\rsync\\";
 			ProcessStartInfo pStartInfo=new ProcessStartInfo(strPathRsync);
 			
@@ -812,10 +807,10 @@ namespace Backup
 
 			pStartInfo.RedirectStandardOutput=true;
 			pStartInfo.CreateNoWindow = false;
-			pStartInfo.Arguments=strParam;
+			pStartInfo.Arguments=strCommand;
 			pStartInfo.WindowStyle=ProcessWindowStyle.Maximized;
 			
-			Console.WriteLine(strParam);
+			Console.WriteLine(strCommand);
 
 			rsyncp=Process.Start(pStartInfo);
 			rsyncp.WaitForExit();
@@ -823,10 +818,7 @@ namespace Backup
         private static void invokeRsync(String username, String strCommand)
         {
             Process rsyncp = new Process();
-            String sourcePath = Backup.core.Settings.SSHPathRsync;
-            String strParam = strCommand;
             String strPathRsync = System.Windows.Forms.Application.StartupPath +@"\rsync\rsync.exe";
-            rsyncp = new Process();
             String binPath = System.Windows.Forms.Application.StartupPath + @"\rsync\";
             ProcessStartInfo pStartInfo = new ProcessStartInfo(strPathRsync);
 
@@ -843,7 +835,7 @@ namespace Backup
             pStartInfo.EnvironmentVariables["RSYNC_RSH"] = "ssh.exe";
 
             pStartInfo.CreateNoWindow = false;
-            pStartInfo.Arguments = strParam;
+            pStartInfo.Arguments = strCommand;
             pStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             
 
@@ -868,48 +860,48 @@ namespace Backup
 		{
 			try
 			{
-				String strFSpace="";
+				String strLogLine="";
 
                 switch (action)
                 {
                     case "B":
-                        strFSpace = "Backup Job ";
+                        strLogLine = "Backup Job ";
                         break;
                     case "R":
-                        strFSpace = "Restore Job ";
+                        strLogLine = "Restore Job ";
                         break;
                     case "D":
-                        strFSpace = "Delete Job ";
+                        strLogLine = "Delete Job ";
                         break;
                     default:
-                        strFSpace = "Job ";
+                        strLogLine = "Job ";
                         break;
                 }
 
-                strFSpace += jobName;
+                strLogLine += jobName;
 				switch(strStatus)
 				{
 					case "I":
-						strFSpace+=" started on ";
+						strLogLine+=" started on ";
 						break;
 					case "S":
-						strFSpace+="completed successfully on ";
+						strLogLine+="completed successfully on ";
 						break;
 					case "F":
-						strFSpace+="failed on ";
+						strLogLine+="failed on ";
 						break;
                     case "C":
-                        strFSpace += "could not be processed due to missing configuration files on ";
+                        strLogLine += "could not be processed due to missing configuration files on ";
                         break;
 					default:
-						strFSpace+="ended on ";
+						strLogLine+="ended on ";
 						break;
 				}
-				strFSpace+=date;
+				strLogLine+=date;
 
                 FileStream f = new FileStream(Backup.core.Settings.LogFile, FileMode.Append, FileAccess.Write);
                 StreamWriter sw = new StreamWriter(f);
-				sw.WriteLine(strFSpace);
+				sw.WriteLine(strLogLine);
 				sw.Close();
 				f.Close();
 			}
@@ -925,12 +917,12 @@ namespace Backup
 
 			OleDbParameter[] oparam;
 
-			String strV="";
+			String strSQL="";
 			OleDbTransaction otrans = null;
 
 			if(strOpt.Equals("I"))
 			{
-				strV="Insert into tbl_schedule_log(vjob_name,vschedule_status,vreason,ddate,vaction,"+
+				strSQL="Insert into tbl_schedule_log(vjob_name,vschedule_status,vreason,ddate,vaction,"+
 					"vstart_status,vend_status) Values(?,?,?,"+
 					"?,?,?,?)";
 				oparam = new OleDbParameter[7];
@@ -944,7 +936,7 @@ namespace Backup
 			}
 			else
 			{
-				strV="Update tbl_schedule_log set vschedule_status=?,"+
+				strSQL="Update tbl_schedule_log set vschedule_status=?,"+
 					"vreason=?,vend_status=? where vjob_name=? and ddate=?";
 				oparam = new OleDbParameter[5];
 				oparam[0] = new OleDbParameter("@vschedule_status",strStatus);
@@ -956,7 +948,7 @@ namespace Backup
 				oparam[4] = new OleDbParameter("@ddate",date);
 				
 			}
-			Utility.ExecuteSql(ref conn,ref otrans,strV,ref oparam);
+			Utility.ExecuteSql(ref conn,ref otrans,strSQL,ref oparam);
 			conn.Close();
 		}
 		private static String getSourceTransform(String s)
@@ -999,7 +991,7 @@ namespace Backup
         }
         private static String getSourceTransCheck(String s)
         {
-            s = s.Replace("\\", "/").Replace("//", "/").Replace("/", "/").Replace(":", "");
+            s = s.Replace("\\", "/").Replace("//", "/").Replace(":", "");
             if (s[s.Length - 2] == '/')
             {
                 return s.Substring(0, s.Length - 2);
@@ -1024,26 +1016,22 @@ namespace Backup
 		}
         public static Boolean restoreWeb(String jobName, String strDate, String strOverwrite, String strLocation, String strMDS, String strCustom)
         {
-            String req_date;
-            
-            String newFolderPath="",oldFolderPath="",stFolder="",oldFolder="";
-            String locatorQ1;
+            String newFolderPath="",stFolder="";
+            String strSource;
             int locX, s;
             
             Boolean prFlag=false;
 
             String strWebPath=Backup.core.Settings.SSHPath+@"\";
-            String strCommand="";
-
-            String strParam,transFrom;
+            String transFrom;
             
-            Process pest = new Process();
-            pest.EnableRaisingEvents = false;
-            pest.StartInfo.CreateNoWindow = false;
-            pest.StartInfo.UseShellExecute = true;
-            pest.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+            Process restoreProcess = new Process();
+            restoreProcess.EnableRaisingEvents = false;
+            restoreProcess.StartInfo.CreateNoWindow = false;
+            restoreProcess.StartInfo.UseShellExecute = true;
+            restoreProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-            pest.StartInfo.FileName = strWebPath + @"rsync-restore.bat";
+            restoreProcess.StartInfo.FileName = strWebPath + @"rsync-restore.bat";
             
             OleDbConnection conn = null;
             OleDbParameter[] oparam;
@@ -1110,8 +1098,8 @@ namespace Backup
                                         dInfo.Delete(true);
                                     }
                                     dInfo = null;
-                                    locatorQ1 = oreader.GetString(3);
-                                    locX = locatorQ1.LastIndexOf(@"\");
+                                    strSource = oreader.GetString(3);
+                                    locX = strSource.LastIndexOf(@"\");
                                     dInfo = new DirectoryInfo(oreader.GetString(3).Substring(0, locX));
                                     if (!dInfo.Exists)
                                         dInfo.Create();
@@ -1119,9 +1107,9 @@ namespace Backup
                                     transFrom = @"""/cygdrive""/" + getSourceTransNew(oreader.GetString(3));
                                 }
 
-                                pest.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
-                                pest.Start();
-                                pest.WaitForExit();
+                                restoreProcess.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
+                                restoreProcess.Start();
+                                restoreProcess.WaitForExit();
                                 transFrom = "";
                             } while (oreader.Read());
                         }
@@ -1132,7 +1120,6 @@ namespace Backup
                                 try
                                 {
                                     newFolderPath = "";
-                                    strCommand = "";
                                     prFlag = true;
                                     s = 0;
 
@@ -1224,9 +1211,9 @@ namespace Backup
                                         transFrom = @"""/cygdrive""/" + getSourceTransNew(newFolderPath);
                                     }
 
-                                    pest.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
-                                    pest.Start();
-                                    pest.WaitForExit();
+                                    restoreProcess.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
+                                    restoreProcess.Start();
+                                    restoreProcess.WaitForExit();
                                     transFrom = "";
                                 }
                                 catch (Exception e)
@@ -1289,7 +1276,6 @@ namespace Backup
                                 try
                                 {
                                     newFolderPath = "";
-                                    strCommand = "";
                                     dInfo=null;
                                     fInfo=null;
                                     newFolderPath = strCustom + @"\" + sourceToFolder(oreader.GetString(3));
@@ -1326,9 +1312,9 @@ namespace Backup
                                         dInfo=null;
                                         transFrom = @"""/cygdrive""/" + getSourceTransNew(newFolderPath);
                                     }
-                                    pest.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
-                                    pest.Start();
-                                    pest.WaitForExit();
+                                    restoreProcess.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
+                                    restoreProcess.Start();
+                                    restoreProcess.WaitForExit();
                                     transFrom = "";
                                 }
                                 catch (Exception e)
@@ -1344,7 +1330,6 @@ namespace Backup
                                 try
                                 {
                                     newFolderPath = "";
-                                    strCommand = "";
                                     dInfo=null;
                                     fInfo=null;
 
@@ -1391,9 +1376,9 @@ namespace Backup
                                         dInfo = null;
                                         transFrom = @"""/cygdrive""/" + getSourceTransNew(newFolderPath);
                                     }
-                                    pest.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
-                                    pest.Start();
-                                    pest.WaitForExit();
+                                    restoreProcess.StartInfo.Arguments = oreader.GetString(9) + @" " + transFrom;
+                                    restoreProcess.Start();
+                                    restoreProcess.WaitForExit();
                                     transFrom = "";
                                 }
                                 catch (Exception e)
@@ -1414,7 +1399,6 @@ namespace Backup
             String sourcePath = Backup.core.Settings.SSHPathRsync;
 			String strParam = strLinuxUser + "@" + activeServer + " 'sh -c " + strCom + "'";//3 argument - all commands
 			String strPathSsh =System.Windows.Forms.Application.StartupPath+ "\\rsync\\ssh.exe";
-			sshProcess=new Process();
 			String binPath = System.Windows.Forms.Application.StartupPath+ "\\rsync\\";
 			ProcessStartInfo pStartInfo=new ProcessStartInfo(strPathSsh);
 			
@@ -1427,8 +1411,7 @@ namespace Backup
                 pStartInfo.EnvironmentVariables["CYGWIN"] = "binmode tty";
                 pStartInfo.EnvironmentVariables["TERM"] = "ansi";
 
-                String uname = strLinuxUser;
-                pStartInfo.EnvironmentVariables["USERNAME"] = uname;
+                pStartInfo.EnvironmentVariables["USERNAME"] = strLinuxUser;
                 pStartInfo.EnvironmentVariables["HOME"] = binPath;
                 pStartInfo.EnvironmentVariables["RSYNC_RSH"] = "ssh.exe";
 
@@ -1470,7 +1453,7 @@ namespace Backup
 
         private static Boolean restoreLocal(String jobName, String strDate, String strOverwrite, String strLocation, String strMDS, String strCustom)
         {
-            String newFolderPath="",stFolder="",oldFolder="";
+            String newFolderPath="",stFolder="";
             int locX, s;
 
             Boolean prFlag=false;
