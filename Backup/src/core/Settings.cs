@@ -25,7 +25,7 @@ namespace Backup.core
 
         static string strLogFile = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\backup2net_log.txt";
 
-        static string strLogFile1 = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\tracelog.txt";
+        static string strTraceLogFile = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)).Replace(@"file:\", "").Replace("file:", "") + @"\tracelog.txt";
 
         static string strApplicationPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace(@"file:\", "").Replace("file:", "");
 
@@ -128,9 +128,9 @@ namespace Backup.core
         /// Gets the Settings trace log file.
         /// </summary>
         /// <value>The trace log file.</value>
-        public static string LogFile1
+        public static string TraceLogFile
         {
-            get { return strLogFile1; }
+            get { return strTraceLogFile; }
         }
 
         /// <summary>
@@ -214,7 +214,6 @@ namespace Backup.core
         { 
            string webinfo=""; //Webserver
            string productinfo=""; //Product
-           string outinfo=""; //out
 
            XmlDocument jobsDocument = new XmlDocument();
            // With no resolver, external DTDs and entities are not fetched while loading.
@@ -251,13 +250,12 @@ namespace Backup.core
                        return productinfo; 
                    }
                
-               outinfo = "";
-               return outinfo;
+               return "";
            }
            catch (Exception ex)
            {
            }
-           return outinfo;
+           return "";
         }
         /// <summary>
         /// Reads one named entry from config.xml and passes it through test.expandThis; if the file
@@ -270,7 +268,7 @@ namespace Backup.core
             string strdatabase = "";
             string strdbuser = "";
             string strdbpassword = "";
-            string strdbpathinclude = "";
+            string strvalue = "";
             string strproduct = "";
 
 
@@ -280,9 +278,6 @@ namespace Backup.core
             // Application.StartupPath is the executable's folder, independent of the working
             // directory used by the trace files.
             string jobsPath = Application.StartupPath + @"\config.xml";
-
-            string word = section;
-
 
             try
             {
@@ -312,15 +307,15 @@ namespace Backup.core
 
                  // An unrecognised section name returns an empty string in both the normal and the
                  // fallback path.
-                 switch(word)
+                 switch(section)
                  {
-                    case "Backupserver":strdbpathinclude =test.expandThis(strbackupserver.ToString());break;
-                    case "Webserver":       strdbpathinclude =test.expandThis(strwebserver.ToString());break;
-                    case "Database":       strdbpathinclude =test.expandThis(strdatabase.ToString());break;
-                    case "DBUser":      strdbpathinclude =test.expandThis(strdbuser.ToString());break;
-                    case "DBPass": strdbpathinclude =test.expandThis( strdbpassword.ToString());break;
-                    case "Product":strdbpathinclude =test.expandThis(strproduct.ToString());break;
-                    default :strdbpathinclude = "";break;
+                    case "Backupserver":strvalue =test.expandThis(strbackupserver);break;
+                    case "Webserver":       strvalue =test.expandThis(strwebserver);break;
+                    case "Database":       strvalue =test.expandThis(strdatabase);break;
+                    case "DBUser":      strvalue =test.expandThis(strdbuser);break;
+                    case "DBPass": strvalue =test.expandThis(strdbpassword);break;
+                    case "Product":strvalue =test.expandThis(strproduct);break;
+                    default :strvalue = "";break;
 
                  }
             }
@@ -328,19 +323,19 @@ namespace Backup.core
             {
                 // The defaults are used whenever loading or reading throws, including when
                 // expandThis throws, and they are returned without expansion.
-                switch (word)
+                switch (section)
                 {
-                    case "Backupserver": strdbpathinclude = "192.168.0.11"; break;
-                    case "Webserver": strdbpathinclude = "http://192.168.0.11/cylerio1.1/"; break;
-                    case "Database": strdbpathinclude = "cylerio"; break;
-                    case "DBUser": strdbpathinclude = "root"; break;
-                    case "DBPass": strdbpathinclude = "DB_PASSWORD_PLACEHOLDER"; break;
-                    case "Product": strdbpathinclude = "CyleRio"; break;
-                    default: strdbpathinclude = ""; break;
+                    case "Backupserver": strvalue = "192.168.0.11"; break;
+                    case "Webserver": strvalue = "http://192.168.0.11/cylerio1.1/"; break;
+                    case "Database": strvalue = "cylerio"; break;
+                    case "DBUser": strvalue = "root"; break;
+                    case "DBPass": strvalue = "DB_PASSWORD_PLACEHOLDER"; break;
+                    case "Product": strvalue = "CyleRio"; break;
+                    default: strvalue = ""; break;
 
                 }
             }
-            return strdbpathinclude;
+            return strvalue;
             
         }
         #endregion
