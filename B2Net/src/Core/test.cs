@@ -11,31 +11,30 @@ namespace B2Net.Core
 {
     public class test
     {
-        public static void sendEvent(string str1, int strEventID, int strType)
+        public static void sendEvent(string strMessage, int eventID, int eventType)
         {
             try
             {
                 //create or save exist
                 string source = Settings.ProductName;
                 string logName = "Application";
-                string strMessage = str1;
 
                 if (!EventLog.SourceExists(source))
                     EventLog.CreateEventSource(source, logName);
-                switch (strEventID)
+                switch (eventID)
                 {
                     case 1:
 
-                        EventLog.WriteEntry(source, strMessage, EventLogEntryType.Warning, strEventID);
+                        EventLog.WriteEntry(source, strMessage, EventLogEntryType.Warning, eventID);
                         break;
 
                     case 2:
 
-                        EventLog.WriteEntry(source, strMessage, EventLogEntryType.Warning, strEventID);
+                        EventLog.WriteEntry(source, strMessage, EventLogEntryType.Warning, eventID);
                         break;
 
                     case 3:
-                        EventLog.WriteEntry(source, strMessage, EventLogEntryType.Warning, strEventID);
+                        EventLog.WriteEntry(source, strMessage, EventLogEntryType.Warning, eventID);
                         break;
 
                     default:
@@ -69,9 +68,6 @@ namespace B2Net.Core
         //decrypt password...
         public static string expandThis(string passText)
         {
-            string strr;
-            string plainText = passText;    // original plaintext 
-
             string passPhrase = "YOUR_PASSPHRASE";        // can be any string
             string saltValue = "YOUR_SALT";            // can be any string
             string hashAlgorithm = "SHA1";
@@ -80,9 +76,7 @@ namespace B2Net.Core
             string initVector = "YOUR_IV_16_BYTES";   // must be 16 bytes
             int keySize = 256;
 
-            string decryptedText = AESEncryption.Decrypt(plainText, passPhrase, saltValue, hashAlgorithm, passwordIterations, initVector, keySize);
-            strr = decryptedText;
-            return strr;
+            return AESEncryption.Decrypt(passText, passPhrase, saltValue, hashAlgorithm, passwordIterations, initVector, keySize);
         }
         /// <summary>
         /// read themes from theme.xml
@@ -116,8 +110,8 @@ namespace B2Net.Core
         //get cloud space
         public static string[] getUsage(string curUser)
         {
-            string resultt;
-            string[] fltyp = new string[3]; ;
+            string result;
+            string[] usage = new string[3];
             char[] delim = { 'E' };
             string url = Settings.WebUrl+"testusage.php?";
             NameValueCollection data = new NameValueCollection();
@@ -128,14 +122,14 @@ namespace B2Net.Core
                 WebClient client = new WebClient();
                 byte[] response = client.UploadValues(url, "POST", data);
 
-                resultt = System.Text.Encoding.ASCII.GetString(response);
-                fltyp = resultt.Split(delim);
+                result = System.Text.Encoding.ASCII.GetString(response);
+                usage = result.Split(delim);
             }
             catch (System.Net.WebException)
             {
             }
 
-            return fltyp;
+            return usage;
         }
 
         //Compaction
