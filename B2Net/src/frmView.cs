@@ -362,7 +362,7 @@ namespace B2Net
 		{
 			setUserProfiles();
 			lvSource.Columns.Add("Backup details",387,HorizontalAlignment.Left);			
-			this.BackgroundImage= (Image)B2Nthemes.setheme("View");
+			this.BackgroundImage= B2Nthemes.setheme("View");
 			try
 			{
 				Settings.SetWorkingSet(750000,300000);
@@ -375,11 +375,11 @@ namespace B2Net
 		}
 
 		public void loadJobs(){
-			var tn = new TreeNode();
+			TreeNode tn;
 			treeJobs.Nodes.Clear();
 
 			tn = new TreeNode("Active Backups",0,0);
-			var tncol = tn.Nodes;
+			TreeNodeCollection tncol = tn.Nodes;
 			treeJobs.Nodes.Add(tn);
 
 			OleDbConnection dbconn = Utility.OpenConnection();
@@ -420,7 +420,7 @@ namespace B2Net
 					else
 					{
 						dr.Close();
-						dr = Utility.GetReader(ref dbconn,"Select * from tbl_user_details",(OleDbParameter[])null);
+						dr = Utility.GetReader(ref dbconn,"Select * from tbl_user_details",null);
 						if(dr.Read())
 						{
 							if(Utility.checkForFiles())
@@ -429,10 +429,10 @@ namespace B2Net
 								NameValueCollection col = new NameValueCollection();
 								col.Add("user",dr.GetString(1));
 								col.Add("p",test.expandThis(dr.GetString(2)));
-								byte[] essai = wc.UploadValues(strQ,"POST",col);
-								string gros = System.Text.Encoding.ASCII.GetString(essai);				
+								byte[] response = wc.UploadValues(strQ,"POST",col);
+								string reply = System.Text.Encoding.ASCII.GetString(response);				
 
-								if(gros[0]=='O')
+								if(reply[0]=='O')
 								{
 									blnCanProceed = true;
 								}
@@ -519,7 +519,6 @@ namespace B2Net
 					W - Web
 					L - Local
 			*/
-			string sshdir = Settings.SSHPath + "\\";			
 
 			OleDbConnection dbconn = Utility.OpenConnection();
 
@@ -747,8 +746,7 @@ namespace B2Net
 		private void loadValues(string strJob)
 		{
 			// strJob string is the parameter to fetch the values from main job 													  
-			string str = strJob;
-			string[] str1 = new string[1];
+			string[] itemText = new string[1];
 			lvSource.Clear();
 			lvSource.Columns.Add("Backup details",387,HorizontalAlignment.Left);
 
@@ -758,7 +756,7 @@ namespace B2Net
 			string strQuery = "Select vsource,vsource_type,vdestination,vdest_type,voverwrite from tbl_jobdetails where vname=?";				
 			string s1 = "";
 
-			parms[0] = new OleDbParameter("@vname",str);
+			parms[0] = new OleDbParameter("@vname",strJob);
 			OleDbDataReader dr = Utility.GetReader(ref dbconn,strQuery,parms);
 			if(dr.Read())
 			{
@@ -780,16 +778,16 @@ namespace B2Net
 				
 				do {
 
-					str1[0]  = dr.GetString(0);	
+					itemText[0]  = dr.GetString(0);	
 
 					if(dr.GetString(1).Equals("D"))
 					{
-						ListViewItem lvi = new ListViewItem(str1,0);
+						ListViewItem lvi = new ListViewItem(itemText,0);
 						lvSource.Items.Add(lvi);
 					}
 					else
 					{
-						ListViewItem lvi = new ListViewItem(str1,1);
+						ListViewItem lvi = new ListViewItem(itemText,1);
 						lvSource.Items.Add(lvi);
 					}
 
@@ -799,7 +797,7 @@ namespace B2Net
 
 			parms = null;
 			parms = new OleDbParameter[1];
-			parms[0] = new OleDbParameter("@vname2",str);
+			parms[0] = new OleDbParameter("@vname2",strJob);
 			strQuery = "Select JB.ddate_created,JB.vcomments,JB.vsys_schedule_name,S.vbackup_type,S.vweekly_days,\r\n"+
 					"					S.vmonthly_months,S.drun_date,S.ninterval,S.dstart_date,S.dend_date,S.vstart_time,S.vrun_type,\r\n"+
 					"					S.vrun_user,S.vrun_password from tbl_jobs JB inner join tbl_schedule S on JB.njob_id = S.njob_id \r\n"+
@@ -836,16 +834,16 @@ namespace B2Net
 
 		public void PopulateVersions(TreeNode nodeCurrent, TreeNodeCollection nodeCurrentCollection)
 		{		
-			if((int)nodeCurrent.SelectedImageIndex!=0)
+			if(nodeCurrent.SelectedImageIndex!=0)
 			{
-				var tn=new TreeNode();
+				TreeNode tn;
 				OleDbConnection dbconn = Utility.OpenConnection();
 
 				OleDbParameter[] parms = new OleDbParameter[1];
 				string strQuery = "Select distinct ddateofcopy from tbl_jobprocess where \r\n"+
 									"							vname=?";				
 				
-				parms[0] = new OleDbParameter("@vname",nodeCurrent.Text.ToString());
+				parms[0] = new OleDbParameter("@vname",nodeCurrent.Text);
 				OleDbDataReader dr = Utility.GetReader(ref dbconn,strQuery,parms);
 			
 				while(dr.Read())
@@ -865,24 +863,24 @@ namespace B2Net
 			lblVersion.Text = "";
 			TreeNode treeNode= e.Node;
 						
-			if((int)treeNode.SelectedImageIndex == 2)
+			if(treeNode.SelectedImageIndex == 2)
 			{
 				rdDelComplete.Checked=true;
-				lblJob.Text = treeNode.Text.ToString();
-				loadValues(treeNode.Text.ToString());
+				lblJob.Text = treeNode.Text;
+				loadValues(treeNode.Text);
 			}
 			
-			if((int)treeNode.SelectedImageIndex == 3)
+			if(treeNode.SelectedImageIndex == 3)
 			{
 				rdDelComplete.Checked=false;
 				rdDelData.Checked = true;
-				lblJob.Text = treeNode.Parent.Text.ToString();
-				lblVersion.Text = treeNode.Text.ToString();
+				lblJob.Text = treeNode.Parent.Text;
+				lblVersion.Text = treeNode.Text;
 			}
 			
 			treeNode.Nodes.Clear();
 			
-			if((int)treeNode.SelectedImageIndex==0)
+			if(treeNode.SelectedImageIndex==0)
 			{
 				loadJobs();
 				treeJobs.Nodes[0].Expand();
@@ -994,10 +992,10 @@ namespace B2Net
 									col = new NameValueCollection();
 									col.Add("user",frmMain.pubUserName);
 									try{
-										byte[] essai = wc.UploadValues(Settings.WebUrl+"testConnection.php","POST",col);
-										string gros = System.Text.Encoding.ASCII.GetString(essai);						
+										byte[] response = wc.UploadValues(Settings.WebUrl+"testConnection.php","POST",col);
+										string reply = System.Text.Encoding.ASCII.GetString(response);						
 				
-										if(!gros.Trim().Equals("test"))
+										if(!reply.Trim().Equals("test"))
 										{
 											MessageBox.Show("Connection to the server could not be established.",Settings.ProductName,MessageBoxButtons.OK);
 											dr.Close();
@@ -1222,7 +1220,7 @@ namespace B2Net
 					strQuery = "Select vactual_copy from tbl_jobprocess where vname=? AND ddateofcopy=?";				
 					parms = new OleDbParameter[2];
 					parms[0] = new OleDbParameter("@vname",lblJob.Text.Trim());					
-					DateTime dateval = DateTime.Parse(lblVersion.Text.ToString().Trim());
+					DateTime dateval = DateTime.Parse(lblVersion.Text.Trim());
 					parms[1] = new OleDbParameter("@dcopy",dateval.ToString());
 					dr = Utility.GetReader(ref dbconn,strQuery,parms);							
 					if(dr.Read())
@@ -1254,10 +1252,10 @@ namespace B2Net
 									col = new NameValueCollection();
 									col.Add("user",frmMain.pubUserName);
 									try{
-										byte[] essai = wc.UploadValues(Settings.WebUrl+"testConnection.php","POST",col);
-										string gros = System.Text.Encoding.ASCII.GetString(essai);						
+										byte[] response = wc.UploadValues(Settings.WebUrl+"testConnection.php","POST",col);
+										string reply = System.Text.Encoding.ASCII.GetString(response);						
 				
-										if(!gros.Trim().Equals("test"))
+										if(!reply.Trim().Equals("test"))
 										{
 											MessageBox.Show("Connection to the server could not be established.",Settings.ProductName,MessageBoxButtons.OK);
 											dr.Close();
@@ -1491,24 +1489,20 @@ namespace B2Net
 		private void deleteRoutine(string LUser,string activeserver,string strCommand)
 		{								
 			System.Diagnostics.Process proc = new System.Diagnostics.Process();
-			string rsyncpath = Settings.SSHPathRsync;
-			string Swhat = strCommand;
-			string Sswitchs = LUser+"@"+activeserver+" 'sh -c "+Swhat+"'";
-			string SrsyncApp = System.Windows.Forms.Application.StartupPath+"\\rsync\\ssh.exe";
+			string Sswitchs = LUser+"@"+activeserver+" 'sh -c "+strCommand+"'";
+			string SsshApp = System.Windows.Forms.Application.StartupPath+"\\rsync\\ssh.exe";
 
-			proc = new System.Diagnostics.Process();
 			string rsyncdir = System.Windows.Forms.Application.StartupPath+"\\rsync\\";
-			System.Diagnostics.ProcessStartInfo prc = new System.Diagnostics.ProcessStartInfo(SrsyncApp);
+			System.Diagnostics.ProcessStartInfo prc = new System.Diagnostics.ProcessStartInfo(SsshApp);
 			prc.UseShellExecute = false;			
-			string s3;			
-			s3 = proc.StartInfo.EnvironmentVariables["PATH"];
-			s3 += ";"+rsyncdir;
+			string spath;			
+			spath = proc.StartInfo.EnvironmentVariables["PATH"];
+			spath += ";"+rsyncdir;
 			
-			prc.EnvironmentVariables["path"] = s3;			
+			prc.EnvironmentVariables["path"] = spath;			
 			prc.EnvironmentVariables["CYGWIN"] = "binmode tty";			
 			prc.EnvironmentVariables["TERM"] = "ansi";			
-			string user = LUser;			
-			prc.EnvironmentVariables["USERNAME"] = user;			
+			prc.EnvironmentVariables["USERNAME"] = LUser;			
 			prc.EnvironmentVariables["HOME"] = rsyncdir;			
 			prc.EnvironmentVariables["RSYNC_RSH"] = "ssh.exe";
 			prc.CreateNoWindow = false;
@@ -1521,13 +1515,9 @@ namespace B2Net
 		#region backup dabase in the main directory
 		private void backupDatabase(){
 			System.Diagnostics.Process proc = new System.Diagnostics.Process();
-			string rsyncpath = Settings.SSHPathRsync;
 			string Sswitchs = "-e ssh -av --delete /\"cygdrive\"/"+Utility.getSourceTransNew(Settings.Database)+" "+frmMain.pubLinux.Trim()+"@"+
 				Settings.WebServer+":/home/"+frmMain.pubLinux.Trim()+"/data/";
 
-			string SrsyncApp = System.Windows.Forms.Application.StartupPath+"\\rsync\\rsync251-2.exe";
-
-			proc = new System.Diagnostics.Process();
 			string rsyncdir = System.Windows.Forms.Application.StartupPath+"\\rsync\\";
 
 			string SAPP = rsyncdir+"rsync-backupDB.bat";
@@ -1619,11 +1609,11 @@ namespace B2Net
 				mnuDelete.MenuItems.Clear();
 				// Add the commands to the menu and display it on the form at the mouse position.
 				
-				if((int)theNode.SelectedImageIndex==0)
+				if(theNode.SelectedImageIndex==0)
 				{
 					return;
 				}
-				if((int)theNode.SelectedImageIndex==2)
+				if(theNode.SelectedImageIndex==2)
 				{
 					lblVersion.Text ="";
 					lblJob.Text = theNode.Text;
