@@ -22,7 +22,7 @@ namespace B2Net
 		private  VistaButton vistaButton3;
 		string strOptions="";
 		public string privatekey;
-		public string bktype="";
+		public string bkjob="";
 		private  VistaButton btnRestore;
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
 		private System.Windows.Forms.ImageList imageList1;
@@ -465,8 +465,7 @@ namespace B2Net
 		/// </summary>
 		private void restoreLocalCopy()
 		{
-			string url=Settings.WebUrl+"isuserpaid.php",strFilePath;;
-			strFilePath =Settings.SSHPath+@"\";
+			string url=Settings.WebUrl+"isuserpaid.php";
 
 			OleDbConnection con= Utility.OpenConnection();
 			OleDbParameter[] oleDbParameters = new OleDbParameter[1];
@@ -539,12 +538,12 @@ namespace B2Net
 					}
 					// The options are appended here, so strOptions must not be overwritten before
 					// this line on the online path.
-					p.StartInfo.Arguments ="\""+lblJob.Text.Trim()+"\" W R \""+lblVersion.Text.ToString()+"\""+strOptions;
+					p.StartInfo.Arguments ="\""+lblJob.Text.Trim()+"\" W R \""+lblVersion.Text+"\""+strOptions;
 				}
 				else
 				{
 					dr.Close();
-					p.StartInfo.Arguments ="\""+lblJob.Text.Trim()+"\" L R \""+lblVersion.Text.ToString()+"\""+strOptions;
+					p.StartInfo.Arguments ="\""+lblJob.Text.Trim()+"\" L R \""+lblVersion.Text+"\""+strOptions;
 				}
 				p.Start();
 				// Anything Backup.exe writes to standard output is treated as an error report;
@@ -722,8 +721,7 @@ namespace B2Net
 		{
 			frmGetkey newform =new frmGetkey();
 			newform.ShowDialog();
-			string enKey=newform.getkey();
-			return enKey;
+			return newform.getkey();
 		}
 
 
@@ -804,7 +802,7 @@ namespace B2Net
 				TreeNode nodeNew;
 				OleDbConnection con= Utility.OpenConnection();
 				OleDbParameter[] oleDbParameter =new OleDbParameter[1];
-				oleDbParameter[0]=new OleDbParameter("@vname",nodeCurrent.Text.ToString());
+				oleDbParameter[0]=new OleDbParameter("@vname",nodeCurrent.Text);
 				string  sqlQuery="Select distinct ddateofcopy from tbl_jobprocess where "+
 					"vname=?";
 				OleDbDataReader dr	=Utility.GetReader(ref con,sqlQuery,oleDbParameter);
@@ -836,13 +834,13 @@ namespace B2Net
             // For a job node the node text is the job name; for a copy node the job is its parent.
             if (nodeCurrent.SelectedImageIndex != 3)
             {
-                bktype = nodeCurrent.Text;
+                bkjob = nodeCurrent.Text;
             }
             if (nodeCurrent.SelectedImageIndex==3)
 			{
                 lblDet.Text = "";
                 lblDet.Visible = true;
-                bktype = nodeCurrent.Parent.Text;
+                bkjob = nodeCurrent.Parent.Text;
 				lblJob.Text =nodeCurrent.Parent.Text;
 				lblVersion.Text=nodeCurrent.Text  ;
                 lblDet.Text = "Your Selection is " + lblJob.Text + "(" + lblVersion.Text + ")";
@@ -880,7 +878,7 @@ namespace B2Net
             OleDbConnection con;
             con = Utility.OpenConnection();
             OleDbDataReader dr;
-            dr = Utility.GetReader(ref con, "Select vdest_type from tbl_jobdetails where vname= ? ", new OleDbParameter[] { new OleDbParameter("@vname", bktype.Trim()) });
+            dr = Utility.GetReader(ref con, "Select vdest_type from tbl_jobdetails where vname= ? ", new OleDbParameter[] { new OleDbParameter("@vname", bkjob.Trim()) });
             string prefix = string.Empty;
             while (dr.Read())
             {
