@@ -981,7 +981,7 @@ namespace B2Net
 				{
 					// Column index 2 of tbl_jobs is read as the scheduler task name. If no row
 					// matches, systemSchedule keeps whatever value it had before.
-					systemSchedule = reader.GetString(2).ToString();
+					systemSchedule = reader.GetString(2);
 					reader.Close();
 					DBConn.Close();
 				}
@@ -1100,7 +1100,7 @@ namespace B2Net
 			catch(Exception ex)
 			{
 				Console.WriteLine(ex.ToString());
-				MessageBox.Show("Your Backup Schedule could not be updated", Settings.ProductName.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show("Your Backup Schedule could not be updated", Settings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 		}
 		
@@ -1283,7 +1283,7 @@ namespace B2Net
 			tsk.ApplicationName = Application.StartupPath + @"\Backup.exe";
 			tsk.Flags = TaskFlags.Hidden ;
 			tsk.Comment = "Backup Data";
-			tsk.Creator = Environment.UserName.ToString();
+			tsk.Creator = Environment.UserName;
 			tsk.Hidden = true;
 			tsk.IdleWaitDeadlineMinutes = 20;
 			tsk.IdleWaitMinutes = 10; 
@@ -1314,7 +1314,7 @@ namespace B2Net
 			// Nothing is written to the Task Scheduler until Save, so a failure before this point
 			// leaves the existing task unchanged.
 			tsk.Save();
-			MessageBox.Show("Your Backup Schedule has been updated", Settings.ProductName.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageBox.Show("Your Backup Schedule has been updated", Settings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
 
 		}
@@ -1434,7 +1434,7 @@ namespace B2Net
 			if(t != null)
 				t.Dispose();            
 			sch.Tasks.Delete(systemSchedule.ToString());
-			MessageBox.Show("Backup schedule removed successfully!!", Settings.ProductName.ToString(), MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageBox.Show("Backup schedule removed successfully!!", Settings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
 		}
 		
@@ -1493,7 +1493,7 @@ namespace B2Net
 			// delete is confirmed, the method continues to the checks below.
 			if(chkDel.Checked)
 			{
-				DialogResult dr = MessageBox.Show("Are you sure to want to remove this backup schedule?",Settings.ProductName.ToString(),MessageBoxButtons.YesNo,MessageBoxIcon.Question);
+				DialogResult dr = MessageBox.Show("Are you sure to want to remove this backup schedule?",Settings.ProductName,MessageBoxButtons.YesNo,MessageBoxIcon.Question);
 				if(dr == DialogResult.Yes)
 					deleteSchedule();
 				else 
@@ -1504,7 +1504,7 @@ namespace B2Net
 			}
 			if(chkSchedule.Checked)
 			{
-				DialogResult dr = MessageBox.Show("Are you sure to want to update your backup schedule?",Settings.ProductName.ToString(),MessageBoxButtons.YesNo,MessageBoxIcon.Question);
+				DialogResult dr = MessageBox.Show("Are you sure to want to update your backup schedule?",Settings.ProductName,MessageBoxButtons.YesNo,MessageBoxIcon.Question);
 				if(dr == DialogResult.Yes && checkschedule())
 					setSchedule();
 				else
@@ -1517,7 +1517,7 @@ namespace B2Net
 			// if both Re-Schedule and this box are checked, the trigger is replaced and then added.
 			if(chkScheduleApp.Checked)
 			{
-				DialogResult dr = MessageBox.Show("Are you sure to want to add this schedule to your existing backup schedule?",Settings.ProductName.ToString(),MessageBoxButtons.YesNo,MessageBoxIcon.Question);
+				DialogResult dr = MessageBox.Show("Are you sure to want to add this schedule to your existing backup schedule?",Settings.ProductName,MessageBoxButtons.YesNo,MessageBoxIcon.Question);
 				if(dr == DialogResult.Yes && checkschedule())
 				{
 					addSchedule = true;
