@@ -945,16 +945,10 @@ namespace B2Net
 		{
 			try
 			{
-				try
-				{
-					Environment.Exit(1);
-				}
-				catch(Exception)
-				{}
+				Environment.Exit(1);
 			}
-			finally
+			catch(Exception)
 			{}
-
 		}
 
 		private void setUserProfiles()
